@@ -1,0 +1,65 @@
+using UnityEngine;
+using Obtebex.DataStructs;
+using Obtebex;
+using System.Collections.Generic;
+
+public class ObtebexFriendsFeed : MonoBehaviour 
+{
+	public GameObject obtebexFriendPrefab;
+
+	VerticalList list;
+
+	List<GameObject> friendships;
+
+	// Use this for initialization
+	void Start () 
+	{
+		list = transform.GetComponent<VerticalList> ();
+	
+		FriendsManager.OnFriendshipsLoaded += HandleOnFriendshipsLoaded;
+	}
+
+	void HandleOnFriendshipsLoaded (Dictionary<string, List<Friendship>> friendslist)
+	{
+		// A new list is built on every load. When both lists are empty, the displayed list is
+		// simply emptied.
+		friendships = new List<GameObject>();
+
+		// Both the "accepted" and "facebook" keys must exist, because indexing a missing key
+		// throws KeyNotFoundException.
+		if (friendslist ["accepted"].Count > 0 || friendslist ["facebook"].Count > 0)
+		{ 
+			// Facebook friendships are listed first, followed by accepted ones.
+			foreach (Friendship f in friendslist["facebook"]) 
+			{					
+				GameObject obj = Instantiate (obtebexFriendPrefab) as GameObject;
+				ObtebexFriend k = obj.GetComponent<ObtebexFriend> ();
+				// A prefab instance without ObtebexFriend is still added, just without data.
+				if (k != null) 
+				{
+					k.Friendship = f;
+				}
+				friendships.Add (obj); 
+			}
+
+			foreach (Friendship f in friendslist["accepted"]) 
+			{					
+				GameObject obj = Instantiate (obtebexFriendPrefab) as GameObject;
+				ObtebexFriend k = obj.GetComponent<ObtebexFriend> ();
+				if (k != null) 
+				{
+					k.Friendship = f;
+				}
+				friendships.Add (obj); 
+			}
+		} 
+
+		UpdateList ();
+	}
+
+	void UpdateList()
+	{
+		list.Empty ();
+		list.AddElements (friendships);
+	}
+}

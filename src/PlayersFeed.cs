@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+using Obtebex.DataStructs;
+
+public class PlayersFeed : VerticalListFeed<Player> {
+
+	void Start() {
+		FriendsManager.OnFriendsSuggestionsLoaded += HandleOnFriendsSuggestionsLoaded;
+	}
+
+	/// <summary>
+	/// Each load replaces the whole list; there is no scope filter here.
+	/// </summary>
+	void HandleOnFriendsSuggestionsLoaded (List<Player> suggestions) {
+		SetModels(suggestions);
+	}
+}
