@@ -1,0 +1,8 @@
+namespace Obtebex.Remote {
+
+	public enum HTTPMethod {
+		GET,
+		POST,
+		PUT
+	}
+}
