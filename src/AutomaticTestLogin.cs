@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Kemo.DataStructs;
+using Obtebex.DataStructs;
 using SimpleJSON;
 
 /// <summary>

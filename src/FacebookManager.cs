@@ -7,7 +7,6 @@ using Obtebex.Remote;
 using Facebook.Unity;
 using SimpleJSON;
 using Obtebex.DataStructs;
-using Obtebex.Misc;
 using System;
 
 public class FacebookManager : MonoBehaviour {

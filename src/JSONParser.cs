@@ -168,7 +168,7 @@ public static class JSONParser {
 		return game;
 	}
 
-	public static Player ParseJSONPlayer(JSONNode data) {
+	public static Player ParseJSONPlayer(this JSONNode data) {
 		Player player = new Player {
 			id = data["id"].AsInt,
 			pseudo = data["pseudo"].Value,

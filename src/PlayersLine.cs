@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Obtebex;
+using DataStructs = Obtebex.DataStructs;
 
 /// <summary>
 /// Header for a duel showing both players' names, avatars with a round-result state, and emotion

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Kemo.DataStructs;
+using Obtebex.DataStructs;
 using System.Collections.Generic;
 
 public class RandomThemeSelection : MonoBehaviour {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-using Kemo;
-using Kemo.DataStructs;
+using Obtebex;
+using Obtebex.DataStructs;
 
 public class SelectedTheme : MonoBehaviour {
 	public ToSelectTheme selectedTheme;

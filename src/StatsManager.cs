@@ -2,12 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using Obtebex.Remote;
-using Obtebex.Data;
 using SimpleJSON;
-using SimpleJSON.Extensions;
 using UnityEngine.SocialPlatforms;
 using System;
-using ExtensionMethods;
 
 using data = Obtebex.DataStructs;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Obtebex.Networking.PackageHelpers;
 using Obtebex.DataStructs;
 
 public class ThemeBarDisplay : MonoBehaviour

@@ -10,7 +10,7 @@ public class ThemeSelectAnimation : MonoBehaviour {
 		ToSelectTheme.OnThemeSelected += HandleOnThemeSelected;
 	}
 
-	void HandleOnThemeSelected (Kemo.DataStructs.Theme theme) {
+	void HandleOnThemeSelected (Obtebex.DataStructs.Theme theme) {
 		// The Animator is only ever enabled here, so any later selection changes nothing.
 		anim.enabled = true;
 	}

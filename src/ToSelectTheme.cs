@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Kemo.DataStructs;
-using Kemo;
+using Obtebex.DataStructs;
+using Obtebex;
 
 public class ToSelectTheme : MonoBehaviour {
 

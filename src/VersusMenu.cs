@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using Kemo.DataStructs;
-using Kemo.Remote;
+using Obtebex.DataStructs;
+using Obtebex.Remote;
 using SimpleJSON;
 
 public class VersusMenu : MonoBehaviour {

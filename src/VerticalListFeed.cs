@@ -1,7 +1,6 @@
 using UnityEngine;
 using Obtebex.DataStructs;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Base for feeds that instantiate one prefab per model. Each instance carries a

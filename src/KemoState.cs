@@ -1,0 +1,8 @@
+public enum KemoState
+{
+	None,
+	Absent,
+	Misplaced,
+	Correct,
+	KeyboardKey
+}

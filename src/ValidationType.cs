@@ -1,0 +1,7 @@
+public enum ValidationType
+{
+	NotEmpty,
+	MaxLength,
+	MinLength,
+	Email
+}
