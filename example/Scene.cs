@@ -58,8 +58,11 @@ public static partial class Scene {
 		GameObject backBar = new GameObject("BackButtonBar");
 		backBar.transform.SetParent(UI.topBar.transform, false);
 		UI.backButton = backBar.AddComponent<BackButton>();
+		GameObject logo = new GameObject("Logo");
+		logo.transform.SetParent(UI.topBar.transform, false);
+		logo.AddComponent<ObtebexLogo>();
 
-		Menu("HomeScreen", menu => { menu.hasTopBar = false; menu.hasMenuBar = false; });
+		Menu("HomeScreen", menu => { menu.hasTopBar = false; menu.hasMenuBar = false; menu.noBackButton = true; });
 		Menu("MainMenuOnline");
 		Menu("ChallengesScreen", menu => menu.willResetNavigation = true);
 		Menu("SelectAvatar");

@@ -6,7 +6,6 @@ namespace Obtebex.DataStructs {
 	public class Player {
 		public int id;
 		public string pseudo;
-		public string login;
 		public string account;
 		public string accountTypeId;
 		public string userTypeId;

@@ -43,8 +43,6 @@ public class InputValidator : MonoBehaviour
 			}
 		}
 
-		isValid = true;
-
 		UpdateValidationImage();
 	}
 

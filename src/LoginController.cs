@@ -405,8 +405,8 @@ public class LoginController : MonoBehaviour
 
 
 	/// <summary>
-	/// Builds or reuses a login header and sends GET /user. The header and target menu are stored
-	/// only in OnLoginSuccess.
+	/// Builds or reuses a login header and sends GET /user. The header is stored and the target
+	/// menu opened only in OnLoginSuccess.
 	/// </summary>
 	public void Login(Hashtable args)
 	{
@@ -521,6 +521,8 @@ public class LoginController : MonoBehaviour
 		if (currentPlayer != null && currentPlayer.userTypeId == "beta"){
 			UserManager.Instance.UnlockPremium();
 		}
+
+		if (args != null) EventManager.Instance.TriggerRequestMenu((string)args["menuName"]);
 	}
 
 	private void OnLoginFailure(APIResponse r, Hashtable args){

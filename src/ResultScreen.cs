@@ -70,7 +70,7 @@ public class ResultScreen : MonoBehaviour {
 			resultIcon.sprite = wonIcon;
 			topMessage.text = TextManager._GetText ("Bravo", "Ecran de résultats");
 			bottomMessage.text = TextManager._GetText ("Tu as gagné !", "Ecran de résultats");
-			shareButton.onClick.AddListener (() => FacebookManager.Instance.ShareWin (GamesManager.CurrentGameParams.opponent.login));
+			shareButton.onClick.AddListener (() => FacebookManager.Instance.ShareWin (GamesManager.CurrentGameParams.opponent.pseudo));
 		} else {
 			playerAvatar.sprite = AvatarsManager.Instance.GetAvatar (LoginController.Instance.CurrentPlayer.avatarType, LoginController.Instance.CurrentPlayer.avatarValue, playerAvatar, "loose");
 			EventManager.Instance.TriggerPlaySoundEffect ("musique_defaite");
@@ -78,7 +78,7 @@ public class ResultScreen : MonoBehaviour {
 			resultIcon.sprite = lostIcon;
 			topMessage.text = TextManager._GetText ("Dommage", "Ecran de résultats");
 			bottomMessage.text = TextManager._GetText ("Tu as perdu !", "Ecran de résultats");
-			shareButton.onClick.AddListener (() => FacebookManager.Instance.ShareLose (GamesManager.CurrentGameParams.opponent.login));
+			shareButton.onClick.AddListener (() => FacebookManager.Instance.ShareLose (GamesManager.CurrentGameParams.opponent.pseudo));
 		}
 	}
 }

@@ -92,6 +92,7 @@ public class RoundScoresFeed : MonoBehaviour {
 	/// </summary>
 	public void OnGameRecapExits() {
 		DestroyScoreLines ();
+		isFillingListProgressively = true;
 		NewGameRecapController.OnDisplayRoundScoresFeed -= HandleOnDisplayRoundScoresFeed;
 		ChallengeSummaryScoreLine.OnLoadRecap -= HandleOnLoadRecap;
 	}

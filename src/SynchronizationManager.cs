@@ -1,5 +1,13 @@
 using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Obtebex.DataStructs;
 
+/// <summary>
+/// Runs the start-up: the themes and avatars are loaded, then every theme and avatar image is
+/// downloaded while a stored sign-in is restored. The loading screen is asked to finish after
+/// each step and opens the first menu once everything is done.
+/// </summary>
 public class SynchronizationManager : MonoBehaviour {
 
 	public delegate void ImageLoadComplete(int loaded, int toLoad);
@@ -11,7 +19,151 @@ public class SynchronizationManager : MonoBehaviour {
 	public bool IsAllManagersReady { get; private set; }
 	public bool AllImagesUpdated { get; private set; }
 
+	public OnLoadingComplete loadingScreen;
+
+	bool themesReady = false;
+	bool avatarsReady = false;
+
+	int imagesLoaded = 0;
+	int imagesToLoad = 0;
+
+	// Downloaded images, by their url.
+	Dictionary<string, Sprite> images = new Dictionary<string, Sprite>();
+
 	void Awake() {
 		instance = this;
+		ThemesManager.OnThemesManagerReady += HandleOnThemesManagerReady;
+		AvatarsManager.OnAvatarsManagerReady += HandleOnAvatarsManagerReady;
+		LoginController.OnAutomaticLogin += HandleOnAutomaticLogin;
+	}
+
+	void Start() {
+		ThemesManager.Instance.LoadThemes();
+		AvatarsManager.Instance.LoadAvatars();
+	}
+
+	void OnDestroy() {
+		ThemesManager.OnThemesManagerReady -= HandleOnThemesManagerReady;
+		AvatarsManager.OnAvatarsManagerReady -= HandleOnAvatarsManagerReady;
+		LoginController.OnAutomaticLogin -= HandleOnAutomaticLogin;
+	}
+
+	void HandleOnThemesManagerReady() {
+		themesReady = true;
+		CheckManagers();
+	}
+
+	void HandleOnAvatarsManagerReady() {
+		avatarsReady = true;
+		CheckManagers();
+	}
+
+	/// <summary>
+	/// Once the words are known, a stored sign-in can be restored: the player's challenges need
+	/// them.
+	/// </summary>
+	void CheckManagers() {
+		if (!themesReady || !avatarsReady) {
+			return;
+		}
+
+		UpdateImages();
+
+		if (LoginController.IsLoggedIn) {
+			LoginController.Instance.AutomaticLogin();
+		} else {
+			IsAllManagersReady = true;
+			CheckIfLoadingDone();
+		}
+	}
+
+	/// <summary>
+	/// A stored sign-in that the server refuses is dropped, so the home screen opens.
+	/// </summary>
+	void HandleOnAutomaticLogin(bool success) {
+		if (!success) {
+			LoginController.Instance.Logout();
+		}
+		IsAllManagersReady = true;
+		CheckIfLoadingDone();
+	}
+
+	void UpdateImages() {
+		List<string> urls = new List<string>();
+		foreach (Theme theme in ThemesManager.AvailableThemes) {
+			foreach (ThemeImage themeImage in theme.images) {
+				urls.Add(themeImage.remoteUrl);
+			}
+		}
+		foreach (AvatarImage avatar in AvatarsManager.Instance.Avatars) {
+			urls.Add(avatar.imageUrl);
+		}
+
+		imagesToLoad = urls.Count;
+		if (imagesToLoad == 0) {
+			AllImagesUpdated = true;
+		}
+
+		foreach (string url in urls) {
+			StartCoroutine(DownloadImage(url, null));
+		}
+	}
+
+	IEnumerator DownloadImage(string url, UnityEngine.UI.Image image) {
+		WWW www = new WWW(url);
+		yield return www;
+
+		if (!string.IsNullOrEmpty(www.error)) {
+			Debug.Log("Image " + url + " failed : " + www.error);
+		}
+
+		Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+		www.LoadImageIntoTexture(texture);
+		Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+		images[url] = sprite;
+
+		if (image != null) {
+			image.sprite = sprite;
+			yield break;
+		}
+
+		imagesLoaded++;
+		if (OnImageLoadComplete != null) {
+			OnImageLoadComplete(imagesLoaded, imagesToLoad);
+		}
+
+		if (imagesLoaded == imagesToLoad) {
+			AllImagesUpdated = true;
+			CheckIfLoadingDone();
+		}
+	}
+
+	void CheckIfLoadingDone() {
+		if (loadingScreen == null) {
+			return;
+		}
+
+		loadingScreen.CheckIfLoadingDone();
+
+		// The loading screen has opened the first menu.
+		if (IsAllManagersReady && AllImagesUpdated) {
+			Destroy(loadingScreen.gameObject);
+		}
+	}
+
+	/// <summary>
+	/// The downloaded image at that url. One not downloaded yet is fetched, and put into the image
+	/// when it arrives.
+	/// </summary>
+	public Sprite GetImage(string url, UnityEngine.UI.Image image) {
+		if (images.ContainsKey(url)) {
+			return images[url];
+		}
+
+		if (image != null) {
+			StartCoroutine(DownloadImage(url, image));
+		}
+
+		return null;
 	}
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -22,8 +24,7 @@ public static class TestGame {
 			Directory.CreateDirectory(StandIn.PersistentDataPath);
 		}
 		StandIn.Reset();
-		ResetStatics(typeof(LoginController).Assembly);
-		ResetStatics(typeof(Facebook.Unity.FB).Assembly);
+		ResetStatics();
 		Environment.SetEnvironmentVariable("FACEBOOK_TOKEN", null);
 		Environment.SetEnvironmentVariable("FACEBOOK_USER_ID", null);
 
@@ -33,6 +34,7 @@ public static class TestGame {
 		Environment.SetEnvironmentVariable("API_URL", prefix);
 
 		Scene.Build();
+		StandIn.Frame();
 		if (load) {
 			Assert.True(StandIn.RunUntil(() => SynchronizationManager.Instance.IsAllManagersReady && SynchronizationManager.Instance.AllImagesUpdated));
 		}
@@ -57,27 +59,55 @@ public static class TestGame {
 		return popups.Length == 0 ? null : popups[popups.Length - 1];
 	}
 
-	// A new process starts with every static as its initializer sets it.
-	static void ResetStatics(Assembly assembly) {
-		foreach (Type type in assembly.GetTypes()) {
-			if (type.ContainsGenericParameters) {
-				continue;
-			}
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-				if (field.IsLiteral) {
+	// A new process starts with every static as its initializer set it: the statics are taken
+	// once, before any test runs, and put back at each start.
+	static readonly List<KeyValuePair<FieldInfo, object>> initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+
+	[ModuleInitializer]
+	internal static void TakeInitialStatics() {
+		foreach (Assembly assembly in new[] { typeof(LoginController).Assembly, typeof(Facebook.Unity.FB).Assembly }) {
+			foreach (Type type in assembly.GetTypes()) {
+				if (type.ContainsGenericParameters) {
 					continue;
 				}
-				if (field.IsInitOnly) {
-					object value = field.GetValue(null);
-					if (value is IList list) list.Clear();
-					else if (value is IDictionary dictionary) dictionary.Clear();
-					continue;
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+					if (!field.IsLiteral) {
+						initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+					}
 				}
-				field.SetValue(null, null);
-			}
-			if (type.TypeInitializer != null) {
-				type.TypeInitializer.Invoke(null, null);
 			}
 		}
+	}
+
+	static void ResetStatics() {
+		foreach (KeyValuePair<FieldInfo, object> initial in initialStatics) {
+			if (!initial.Key.IsInitOnly) {
+				initial.Key.SetValue(null, Copy(initial.Value));
+			} else if (initial.Key.GetValue(null) is IList list) {
+				list.Clear();
+				foreach (object item in (IList)initial.Value) {
+					list.Add(item);
+				}
+			}
+		}
+	}
+
+	static object Copy(object value) {
+		if (value is IList list && !(value is Array)) {
+			IList copy = (IList)Activator.CreateInstance(value.GetType());
+			foreach (object item in list) {
+				copy.Add(item);
+			}
+			return copy;
+		}
+		if (value is IDictionary dictionary) {
+			IDictionary copy = (IDictionary)Activator.CreateInstance(value.GetType());
+			foreach (DictionaryEntry entry in dictionary) {
+				copy.Add(entry.Key, entry.Value);
+			}
+			return copy;
+		}
+		return value;
 	}
 }

@@ -217,12 +217,12 @@ namespace GameServer {
 
 		// ---- JSON shapes
 
-		/// <summary>The account is shown to its owner only. rank is the global one unless given.</summary>
-		public JsonObject PlayerJson(PlayerRec p, PlayerRec viewer, bool withStatistics, int rank = 0) {
+		/// <summary>The account is shown to its owner only. rank is the global one.</summary>
+		public JsonObject PlayerJson(PlayerRec p, PlayerRec viewer, bool withStatistics) {
 			var o = new JsonObject {
 				["id"] = p.id, ["pseudo"] = p.pseudo, ["elo"] = p.elo, ["clue"] = p.clue,
 				["account"] = p == viewer ? p.account : "", ["accountTypeId"] = p.accountTypeId, ["userTypeId"] = p.userTypeId,
-				["avatarType"] = p.avatarType, ["avatarValue"] = p.avatarValue, ["rank"] = rank > 0 ? rank : Rank(p),
+				["avatarType"] = p.avatarType, ["avatarValue"] = p.avatarValue, ["rank"] = Rank(p),
 				["language"] = new JsonObject { ["iso"] = p.language }
 			};
 			if (withStatistics) o["statistics"] = StatisticsJson(p);
@@ -302,7 +302,7 @@ namespace GameServer {
 		}
 
 		public JsonObject FriendshipJson(FriendshipRec f, PlayerRec viewer) {
-			return new JsonObject { ["id"] = f.id, ["friend"] = PlayerJson(Player(f.userId == viewer.id ? f.friendId : f.userId), viewer, false) };
+			return new JsonObject { ["id"] = f.id, ["friend"] = PlayerJson(Player(f.userId == viewer.id ? f.friendId : f.userId), viewer, true) };
 		}
 
 		/// <summary>Image urls point at GET /image/{name} of this server (baseUrl ends with '/').</summary>

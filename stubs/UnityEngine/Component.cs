@@ -15,11 +15,7 @@ namespace UnityEngine {
 
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
+		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 	}
 
 	public class Behaviour : Component {

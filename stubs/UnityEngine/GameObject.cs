@@ -13,8 +13,6 @@ namespace UnityEngine {
 
 		public int layer { get; set; }
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) {
 			this.name = name;
 			m_Transform = new RectTransform();
@@ -25,8 +23,6 @@ namespace UnityEngine {
 		public Transform transform { get { return m_Transform; } }
 
 		public GameObject gameObject { get { return this; } }
-
-		public bool activeSelf { get { return m_ActiveSelf; } }
 
 		public bool activeInHierarchy {
 			get { return m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy); }
@@ -106,17 +102,18 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
+		/// <summary>The components of type T on the object and its children, active objects only.</summary>
+		public T[] GetComponentsInChildren<T>() {
 			var found = new List<T>();
-			CollectInChildren(this, found, includeInactive);
+			CollectInChildren(this, found);
 			return found.ToArray();
 		}
 
-		static void CollectInChildren<T>(GameObject go, List<T> found, bool includeInactive) {
-			if (!includeInactive && !go.activeInHierarchy) return;
+		static void CollectInChildren<T>(GameObject go, List<T> found) {
+			if (!go.activeInHierarchy) return;
 			foreach (Component c in go.m_Components)
 				if (!c.m_Destroyed && c is T t) found.Add(t);
-			foreach (Transform child in go.m_Transform.m_Children) CollectInChildren(child.gameObject, found, includeInactive);
+			foreach (Transform child in go.m_Transform.m_Children) CollectInChildren(child.gameObject, found);
 		}
 
 		public void SendMessage(string methodName) {

@@ -10,12 +10,10 @@ namespace UnityEngine {
 	public sealed class Texture2D : Object {
 		byte[] m_Bytes;
 
-		public Texture2D(int width, int height) {
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
 			this.width = width;
 			this.height = height;
 		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		public int width { get; private set; }
 		public int height { get; private set; }

@@ -42,11 +42,11 @@ namespace UnityEngine {
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		/// <summary>Destroys the object at the end of the current frame (or after t seconds of game time).</summary>
-		public static void Destroy(Object obj, float t = 0f) {
-			if (IsNull(obj)) return;
-			if (t <= 0f) obj.m_DestroyQueued = true;
-			StandIn.QueueDestroy(obj, Time.time + t);
+		/// <summary>Destroys the object (with its children, for a GameObject) at the end of the current frame.</summary>
+		public static void Destroy(Object obj) {
+			if (IsNull(obj) || obj.m_DestroyQueued) return;
+			obj.m_DestroyQueued = true;
+			StandIn.QueueDestroy(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target) {

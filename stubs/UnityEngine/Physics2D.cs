@@ -2,7 +2,7 @@
 // keep their settings, and forces move nothing (a body stays at rest).
 namespace UnityEngine {
 
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
+	public enum ForceMode2D { Impulse = 1 }
 
 	public sealed class PhysicsMaterial2D : Object {
 		public float bounciness { get; set; }

@@ -35,10 +35,8 @@ namespace UnityEngine {
 			Prefs.strings[key] = value ?? "";
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-
-		public static string GetString(string key, string defaultValue) {
-			return Prefs.strings.TryGetValue(key, out string value) ? value : defaultValue;
+		public static string GetString(string key) {
+			return Prefs.strings.TryGetValue(key, out string value) ? value : "";
 		}
 
 		public static void SetInt(string key, int value) {

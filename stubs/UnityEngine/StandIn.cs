@@ -11,7 +11,7 @@ namespace UnityEngine {
 	public static class StandIn {
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> pendingDestroys = new List<Object>();
 		static string persistentDataPath;
 		static string resourcesPath;
 
@@ -41,7 +41,7 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// One frame: game time advances by dt (scaled by Time.timeScale); Start for the scripts that
-		/// have not started, Update, the coroutines whose wait is over, OnGUI, then the destroys due.
+		/// have not started, Update, the coroutines whose wait is over, OnGUI, then the destroys asked for.
 		/// </summary>
 		public static void Frame(float dt = 1f / 60f) {
 			FrameCount++;
@@ -115,16 +115,14 @@ namespace UnityEngine {
 				if (go.InScene) yield return go;
 		}
 
-		internal static void QueueDestroy(Object obj, float time) {
-			pendingDestroys.Add(new KeyValuePair<Object, float>(obj, time));
-		}
+		internal static void QueueDestroy(Object obj) { pendingDestroys.Add(obj); }
 
+		// What OnDestroy/OnDisable destroy in turn goes too, in the same frame.
 		static void DestroyDue() {
-			for (int pass = 0; pass < 100; pass++) {
-				var due = pendingDestroys.FindAll(p => p.Value <= Time.time);
-				if (due.Count == 0) return;
-				pendingDestroys.RemoveAll(p => p.Value <= Time.time);
-				foreach (var p in due) DestroyNow(p.Key);
+			for (int pass = 0; pass < 100 && pendingDestroys.Count > 0; pass++) {
+				Object[] due = pendingDestroys.ToArray();
+				pendingDestroys.Clear();
+				foreach (Object obj in due) DestroyNow(obj);
 			}
 		}
 

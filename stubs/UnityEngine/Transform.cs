@@ -16,10 +16,9 @@ namespace UnityEngine {
 
 		public Transform parent {
 			get { return m_Parent; }
-			set { SetParent(value, true); }
 		}
 
-		public Transform root {
+		internal Transform root {
 			get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; }
 		}
 
@@ -29,7 +28,7 @@ namespace UnityEngine {
 			set { m_LocalPosition = m_Parent == null ? value : value - m_Parent.position; }
 		}
 
-		public Vector3 localPosition {
+		internal Vector3 localPosition {
 			get { return m_LocalPosition; }
 			set { m_LocalPosition = value; }
 		}
@@ -44,17 +43,11 @@ namespace UnityEngine {
 			set { m_LocalScale = value; }
 		}
 
-		public int childCount { get { return m_Children.Count; } }
-
-		public Transform GetChild(int index) { return m_Children[index]; }
-
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index) {
+		void SetSiblingIndex(int index) {
 			if (m_Parent == null) return;
 			m_Parent.m_Children.Remove(this);
 			if (index < 0) index = 0;

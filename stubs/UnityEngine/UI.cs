@@ -28,7 +28,7 @@ namespace UnityEngine.UI {
 	}
 
 	public class Image : Graphic {
-		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+		public enum Type { Simple = 0, Sliced = 1 }
 
 		[field: SerializeField] public Sprite sprite { get; set; }
 		[SerializeField] Sprite m_OverrideSprite;
@@ -100,11 +100,21 @@ namespace UnityEngine.UI {
 			set { m_Content = value; }
 		}
 
-		/// <summary>1 at the top, 0 at the bottom.</summary>
+		/// <summary>1 at the top, 0 at the bottom; a change raises onValueChanged (x 0, y the new position).</summary>
 		public float verticalNormalizedPosition {
 			get { return m_VerticalNormalizedPosition; }
-			set { m_VerticalNormalizedPosition = Mathf.Clamp01(value); }
+			set {
+				float position = Mathf.Clamp01(value);
+				if (position == m_VerticalNormalizedPosition) return;
+				m_VerticalNormalizedPosition = position;
+				onValueChanged.Invoke(new Vector2(0f, position));
+			}
 		}
+
+		[System.Serializable]
+		public class ScrollRectEvent : UnityEngine.Events.UnityEvent<Vector2> { }
+
+		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 	}
 
 	public class LayoutElement : UIBehaviour {

@@ -52,7 +52,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		internal bool isDone { get { return m_Task.IsCompleted; } }
 
 		/// <summary>The body as UTF-8 text (the body of an error reply too); empty until done.</summary>
 		public string text {
