@@ -103,8 +103,11 @@ namespace Obtebex.DataStructs {
 		public int sort;
 		public RoundScores scores;
 
+		/// <summary>
+		/// The theme of the round's first game; null while nobody has played the round.
+		/// </summary>
 		public Theme GetTheme() {
-			return ThemesManager.GetThemeById(firstGame.themeId.ToString());
+			return (firstGame != null) ? ThemesManager.GetThemeById(firstGame.themeId.ToString()) : null;
 		}
 
 		/// <summary>

@@ -29,8 +29,6 @@ public class FriendsManager : MonoBehaviour {
 	Dictionary<string, List<Friendship>> friendslist = new Dictionary<string, List<Friendship>>();
 	public Dictionary<string, List<Friendship>> Friendslist { get { return friendslist; } }
 
-	static readonly string[] statuses = { "received", "accepted", "facebook" };
-
 	void Awake() {
 		instance = this;
 		LoginController.OnUserLoggedIn += HandleOnUserLoggedIn;
@@ -69,7 +67,7 @@ public class FriendsManager : MonoBehaviour {
 	/// <summary>
 	/// Loads the friendships, then the suggestions.
 	/// </summary>
-	public void LoadFriends() {
+	void LoadFriends() {
 		RemoteRequest request = RemoteRequest.GetNewRequest("GetFriendships");
 		request.SetRequest(new APIRequest {
 			url = "/friend",
@@ -92,7 +90,7 @@ public class FriendsManager : MonoBehaviour {
 	void OnFriendshipsReceived(APIResponse r, Hashtable args) {
 		JSONNode data = JSON.Parse(r.body)["data"];
 		Dictionary<string, List<Friendship>> loaded = new Dictionary<string, List<Friendship>>();
-		foreach (string status in statuses) {
+		foreach (string status in new string[] { "received", "accepted", "facebook" }) {
 			List<Friendship> friendships = new List<Friendship>();
 			foreach (JSONNode node in data[status].AsArray) {
 				friendships.Add(new Friendship {

@@ -27,11 +27,8 @@ public class NewGameRecapController : MonoBehaviour {
 	public ScrollRect scrollRect;
 	public ChallengeScoreLine challengeScoreLine;
 	public ThemeBarDisplay themeBar;
-	public float scrollSpeed = 1000f;
 
 	private bool leadsOn;
-	private bool isScrolling;
-	private float scrollTarget;
 
 	void Awake() {
 		instance = this;
@@ -75,27 +72,13 @@ public class NewGameRecapController : MonoBehaviour {
 
 	/// <summary>
 	/// Scrolls the list so that the line at y (its anchored position, negative downwards) is in the
-	/// middle of the view, or as near as the top allows.
+	/// middle of the view, or as near as the top allows. Every caller asks for no animation: the
+	/// view jumps there.
 	/// </summary>
 	public void ScrollTo(float y, bool animated) {
 		RectTransform view = scrollRect.transform as RectTransform;
-		scrollTarget = Mathf.Max(0f, -y - view.rect.height / 2f);
-		isScrolling = animated;
-		if (!animated) {
-			SetScroll(scrollTarget);
-		}
-	}
-
-	void Update() {
-		if (isScrolling) {
-			float current = scrollRect.content.anchoredPosition.y;
-			SetScroll(Mathf.MoveTowards(current, scrollTarget, scrollSpeed * Time.deltaTime * speedModifier));
-			isScrolling = scrollRect.content.anchoredPosition.y != scrollTarget;
-		}
-	}
-
-	void SetScroll(float y) {
-		scrollRect.content.anchoredPosition = new Vector2(scrollRect.content.anchoredPosition.x, y);
+		RectTransform content = scrollRect.content;
+		content.anchoredPosition = new Vector2(content.anchoredPosition.x, Mathf.Max(0f, -y - view.rect.height / 2f));
 	}
 
 	/// <summary>

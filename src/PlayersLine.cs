@@ -287,7 +287,7 @@ public class PlayersLine : MonoBehaviour
             opponentEmoticon.GetComponent<Animator>().enabled = false;
 
             // If the theme of the round is the theme of the game, we want to show the emoticons
-            if(gameParams != null && roundTheme.id == gameParams.theme.id)
+            if(gameParams != null && roundTheme != null && roundTheme.id == gameParams.theme.id)
             {
 				// firstGame belongs to whoever played first, so the slots are mapped by player id.
 				// If firstGame belongs to neither player, both icons stay hidden.

@@ -11,6 +11,7 @@ public class RandomMusic : MonoBehaviour
     void Awake()
 	{
         source = GetComponent<AudioSource>();
+        GamesManager.ReadyToStartGame += HandleOnGameStarted;
     }
 
     /// <summary>

@@ -35,6 +35,7 @@ public class SynchronizationManager : MonoBehaviour {
 		ThemesManager.OnThemesManagerReady += HandleOnThemesManagerReady;
 		AvatarsManager.OnAvatarsManagerReady += HandleOnAvatarsManagerReady;
 		LoginController.OnAutomaticLogin += HandleOnAutomaticLogin;
+		LoginController.OnUserLoggedIn += HandleOnUserLoggedIn;
 	}
 
 	void Start() {
@@ -46,6 +47,7 @@ public class SynchronizationManager : MonoBehaviour {
 		ThemesManager.OnThemesManagerReady -= HandleOnThemesManagerReady;
 		AvatarsManager.OnAvatarsManagerReady -= HandleOnAvatarsManagerReady;
 		LoginController.OnAutomaticLogin -= HandleOnAutomaticLogin;
+		LoginController.OnUserLoggedIn -= HandleOnUserLoggedIn;
 	}
 
 	void HandleOnThemesManagerReady() {
@@ -78,14 +80,22 @@ public class SynchronizationManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A stored sign-in that the server refuses is dropped, so the home screen opens.
+	/// A stored sign-in that the server refuses is dropped, so the home screen opens. An accepted
+	/// one sets the player just after this event: loading goes on when the player is logged in.
 	/// </summary>
 	void HandleOnAutomaticLogin(bool success) {
 		if (!success) {
 			LoginController.Instance.Logout();
+			IsAllManagersReady = true;
+			CheckIfLoadingDone();
 		}
-		IsAllManagersReady = true;
-		CheckIfLoadingDone();
+	}
+
+	void HandleOnUserLoggedIn(Player player) {
+		if (themesReady && avatarsReady && !IsAllManagersReady) {
+			IsAllManagersReady = true;
+			CheckIfLoadingDone();
+		}
 	}
 
 	void UpdateImages() {
@@ -105,11 +115,11 @@ public class SynchronizationManager : MonoBehaviour {
 		}
 
 		foreach (string url in urls) {
-			StartCoroutine(DownloadImage(url, null));
+			StartCoroutine(DownloadImage(url, HandleOnImageUpdated));
 		}
 	}
 
-	IEnumerator DownloadImage(string url, UnityEngine.UI.Image image) {
+	IEnumerator DownloadImage(string url, System.Action<Sprite> whenLoaded) {
 		WWW www = new WWW(url);
 		yield return www;
 
@@ -122,11 +132,10 @@ public class SynchronizationManager : MonoBehaviour {
 		Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 		images[url] = sprite;
 
-		if (image != null) {
-			image.sprite = sprite;
-			yield break;
-		}
+		whenLoaded(sprite);
+	}
 
+	void HandleOnImageUpdated(Sprite sprite) {
 		imagesLoaded++;
 		if (OnImageLoadComplete != null) {
 			OnImageLoadComplete(imagesLoaded, imagesToLoad);
@@ -152,17 +161,15 @@ public class SynchronizationManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The downloaded image at that url. One not downloaded yet is fetched, and put into the image
-	/// when it arrives.
+	/// The downloaded image at that url. One not downloaded yet is fetched, and handed to
+	/// whenLoaded when it arrives.
 	/// </summary>
-	public Sprite GetImage(string url, UnityEngine.UI.Image image) {
+	public Sprite GetImage(string url, System.Action<Sprite> whenLoaded) {
 		if (images.ContainsKey(url)) {
 			return images[url];
 		}
 
-		if (image != null) {
-			StartCoroutine(DownloadImage(url, image));
-		}
+		StartCoroutine(DownloadImage(url, whenLoaded));
 
 		return null;
 	}

@@ -84,7 +84,7 @@ public static class TestGame {
 		foreach (KeyValuePair<FieldInfo, object> initial in initialStatics) {
 			if (!initial.Key.IsInitOnly) {
 				initial.Key.SetValue(null, Copy(initial.Value));
-			} else if (initial.Key.GetValue(null) is IList list) {
+			} else if (initial.Key.GetValue(null) is IList list && !(list is Array)) {
 				list.Clear();
 				foreach (object item in (IList)initial.Value) {
 					list.Add(item);

@@ -163,6 +163,7 @@ namespace GameServer {
 			s.time += (int)Math.Round(g.times.Sum());
 			s.totalScore += g.score;
 			s.hintsUsed += hintsUsed;
+			player.clue = Math.Max(0, player.clue - hintsUsed);
 			s.wordsPassed += wordsPassed;
 			s.bestScores[g.themeId] = Math.Max(g.score, s.bestScores.TryGetValue(g.themeId, out int best) ? best : 0);
 			s.xp += 10 + g.score / 20;
@@ -301,6 +302,7 @@ namespace GameServer {
 			};
 		}
 
+		/// <summary>The friend with her statistics: a friend's row opens her profile as it stands.</summary>
 		public JsonObject FriendshipJson(FriendshipRec f, PlayerRec viewer) {
 			return new JsonObject { ["id"] = f.id, ["friend"] = PlayerJson(Player(f.userId == viewer.id ? f.friendId : f.userId), viewer, true) };
 		}

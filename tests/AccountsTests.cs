@@ -1,0 +1,151 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class AccountsTests {
+
+	static InputField Field(string path) {
+		return Scene.Menus.transform.Find(path).GetComponent<InputField>();
+	}
+
+	/// <summary>Types the values into the form's fields (name, value, ...) and clicks its submit button.</summary>
+	static void Submit(string form, params string[] namesAndValues) {
+		StandIn.Frame();
+		for (int i = 0; i < namesAndValues.Length; i += 2) {
+			Field(form + "/" + namesAndValues[i]).text = namesAndValues[i + 1];
+		}
+		Scene.Menus.transform.Find(form + "/SubmitButton").GetComponent<Button>().onClick.Invoke();
+		TestGame.Settle();
+	}
+
+	static void AssertPopup(string name, string text = null) {
+		Popup popup = TestGame.LastPopup();
+		Assert.Equal(name, popup.name);
+		if (text != null) Assert.Equal(text, popup.Text);
+	}
+
+	static string ApiMessage(int code) {
+		return ApiErrorCodes.GetMessageForResponse("{\"error\": {\"code\": " + code + "}}");
+	}
+
+	static void OpenAccountScreen() {
+		TestGame.SignIn();
+		EventManager.Instance.TriggerRequestMenu("PersonalInformations");
+	}
+
+	[Fact]
+	public void SignInGoesToTheMainMenuAndAWrongPasswordGetsAPopup() {
+		TestGame.Start();
+		Submit("HomeScreen/LoginForm", "login", "camille@example.com", "password", "lune17");
+		AssertPopup("LoginAttemptFailure", ApiMessage(100));
+		Assert.False(LoginController.IsLoggedIn);
+
+		Submit("HomeScreen/LoginForm", "password", "soleil42");
+		Assert.Equal("Camille", LoginController.Instance.CurrentPlayer.pseudo);
+		Assert.Equal("MainMenuOnline", Scene.CurrentMenu());
+	}
+
+	[Fact]
+	public void StoredSignInSignsInAgainAfterARestart() {
+		TestGame.Start();
+		TestGame.SignIn();
+		TestGame.Start(keepPlayerPrefs: true);
+		Assert.Equal("Camille", LoginController.Instance.CurrentPlayer.pseudo);
+		Assert.Equal("ChallengesScreen", Scene.CurrentMenu());
+	}
+
+	[Fact]
+	public void RegistrationOffersFreePseudosThenGoesToTheAvatars() {
+		TestGame.Start();
+		Submit("HomeScreen/RegisterForm", "pseudo", "lucas", "account", "zoe@example.com", "password", "jardin12");
+		AssertPopup("PseudoSuggestions");
+		PseudoSuggestion[] rows = TestGame.LastPopup().GetComponentsInChildren<PseudoSuggestion>();
+		Assert.Equal(new[] { "lucas1", "lucas2", "lucas3" }, rows.Select(row => row.GetComponentInChildren<Text>().text));
+
+		rows[1].GetComponent<Button>().onClick.Invoke();
+		StandIn.Frame();
+		Assert.Equal("lucas2", Field("HomeScreen/RegisterForm/pseudo").text);
+		Assert.Null(TestGame.LastPopup());
+
+		Submit("HomeScreen/RegisterForm");
+		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer != null));
+		Assert.Equal("lucas2", LoginController.Instance.CurrentPlayer.pseudo);
+		Assert.Equal("SelectAvatar", Scene.CurrentMenu());
+		Assert.Equal("zoe@example.com", TestGame.Server.Store.ByPseudo("lucas2").account);
+	}
+
+	[Fact]
+	public void SignOutForgetsThePlayerAndItsStoredSignIn() {
+		TestGame.Start();
+		OpenAccountScreen();
+		Scene.Menus.transform.Find("PersonalInformations/LogoutButton").GetComponent<Button>().onClick.Invoke();
+		Assert.False(LoginController.IsLoggedIn);
+		Assert.Null(LoginController.Instance.CurrentPlayer);
+		Assert.Equal("HomeScreen", Scene.CurrentMenu());
+		Assert.False(PlayerPrefs.HasKey("auth"));
+	}
+
+	[Fact]
+	public void PasswordResetIsSentForAKnownAccountOnly() {
+		TestGame.Start();
+		Submit("HomeScreen/PasswordForgottenForm", "EmailField", "nobody@example.com");
+		AssertPopup("PasswordForgottenFailure", ApiMessage(702));
+
+		Submit("HomeScreen/PasswordForgottenForm", "EmailField", "camille@example.com");
+		AssertPopup("PasswordForgottenSucceed");
+	}
+
+	[Fact]
+	public void PasswordChangeChecksTheOldPasswordAndTheConfirmation() {
+		TestGame.Start();
+		OpenAccountScreen();
+		Submit("PersonalInformations/PasswordForm", "ActualPasswordField", "lune17", "NewPasswordField", "ciel2024", "ConfirmPasswordField", "ciel2024");
+		AssertPopup("WrongPasswordPopup");
+		Submit("PersonalInformations/PasswordForm", "ActualPasswordField", "soleil42", "ConfirmPasswordField", "ciel2025");
+		AssertPopup("PasswordsDoNotMatchPopup");
+		Assert.Equal(Controller.EncodePassword("soleil42"), TestGame.Server.Store.Player(1).password);
+
+		Submit("PersonalInformations/PasswordForm", "ConfirmPasswordField", "ciel2024");
+		AssertPopup("ChangedPasswordPopup");
+		Assert.Equal(Controller.EncodePassword("ciel2024"), TestGame.Server.Store.Player(1).password);
+		Assert.Equal(LoginController.Instance.GetAuthFor(new System.Collections.Hashtable { { "login", "camille@example.com" }, { "password", "ciel2024" } }), LoginController.Auth);
+	}
+
+	[Fact]
+	public void EmailChangeShowsTheNewAddress() {
+		TestGame.Start();
+		OpenAccountScreen();
+		Assert.Equal("Camille", Field("PersonalInformations/InfosForm/pseudo").text);
+		Assert.Equal("camille@example.com", Field("PersonalInformations/InfosForm/email").text);
+
+		Submit("PersonalInformations/EmailForm", "NewEmailField", "camille@new.example", "PasswordField", "soleil42");
+		AssertPopup("ChangedEmailPopup");
+		Assert.Equal("camille@new.example", Field("PersonalInformations/InfosForm/email").text);
+		Assert.Equal("", Field("PersonalInformations/EmailForm/NewEmailField").text);
+		Assert.Equal("camille@new.example", TestGame.Server.Store.Player(1).account);
+	}
+
+	[Fact]
+	public void ChangedPseudoAndEmailSignInAgain() {
+		TestGame.Start();
+		OpenAccountScreen();
+		Submit("PersonalInformations/InfosForm", "pseudo", "Camomille", "email", "camo@example.com", "password", "soleil42");
+		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer.pseudo == "Camomille"));
+		Assert.Equal("camo@example.com", LoginController.Instance.CurrentPlayer.account);
+		Assert.Equal("MainMenuOnline", Scene.CurrentMenu());
+	}
+
+	[Fact]
+	public void FormsStopEmptyOrMalformedFields() {
+		TestGame.Start();
+		Submit("HomeScreen/RegisterForm", "pseudo", "Zoe", "account", "zoe.example.com", "password", "jardin12");
+		Assert.Equal("ValidIcon", Scene.Menus.transform.Find("HomeScreen/RegisterForm/pseudo/ValidationImage").GetComponent<Image>().sprite.name);
+		Assert.Equal("InvalidIcon", Scene.Menus.transform.Find("HomeScreen/RegisterForm/account/ValidationImage").GetComponent<Image>().sprite.name);
+		Assert.Null(TestGame.Server.Store.ByPseudo("Zoe"));
+
+		Submit("HomeScreen/LoginForm", "login", "", "password", "soleil42");
+		Assert.Null(LoginController.Instance.CurrentPlayer);
+		Assert.Null(TestGame.LastPopup());
+	}
+}

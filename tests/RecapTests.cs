@@ -1,0 +1,131 @@
+using System.Linq;
+using Obtebex.DataStructs;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RecapTests {
+
+	/// <summary>A challenge the server holds, as the signed-in player receives it.</summary>
+	static Challenge ServerChallenge(int id) {
+		GameServer.Store store = TestGame.Server.Store;
+		var json = store.ChallengeJson(store.challenges.First(c => c.id == id), store.Player(LoginController.Instance.CurrentPlayer.id));
+		return JSONParser.ParseJSONChallenge(JSON.Parse(json.ToJsonString()));
+	}
+
+	/// <summary>A row of one of the challenges screen's lists, made from its prefab.</summary>
+	static T Row<T>(string list, Challenge challenge) where T : GenericDisplay<Challenge> {
+		ChallengeOptimizedList challenges = Scene.Menus.transform.Find("ChallengesScreen/" + list).GetComponent<ChallengeOptimizedList>();
+		GameObject row = Object.Instantiate(challenges.viewPrefab);
+		row.transform.SetParent(challenges.transform, false);
+		row.GetComponent<T>().Model = challenge;
+		return row.GetComponent<T>();
+	}
+
+	static string Text(Component parent, string path) {
+		return parent.transform.Find(path).GetComponent<Text>().text;
+	}
+
+	static Transform Menu(string name) {
+		return Scene.Menus.transform.Find(name);
+	}
+
+	/// <summary>One text of each word line of the recap, top to bottom.</summary>
+	static string[] RecapColumn(string path) {
+		return Menu("NewGameRecapController").GetComponentsInChildren<WordScoreLine>().Select(line => Text(line, "WordScorePanel/" + path)).ToArray();
+	}
+
+	[Fact]
+	public void RecapOfTheLastGameShowsTheLinesThePointThenTheResult() {
+		TestGame.Start();
+		TestGame.SignIn();
+		// Camille won challenge 2 with its last round, 360 against Emma's 310.
+		Challenge challenge = ServerChallenge(2);
+		Round last = challenge.GetLastRound();
+		last.FillScores();
+		GamesManager.SetCurrentParams(new GameParams { challenge = challenge, opponent = challenge.opponent, theme = last.GetTheme(), scores = last.scores });
+
+		EventManager.Instance.TriggerRequestMenu("NewGameRecapController");
+		Transform scoreLine = Menu("NewGameRecapController/ChallengeScoreLine");
+		Assert.Equal("2", Text(scoreLine, "UserText"));
+		Assert.Equal("Métiers", Text(Menu("NewGameRecapController"), "ThemeBar/ThemeName"));
+
+		Assert.Equal(new[] { "601", "604", "606" }.Select(id => ThemesManager.GetWordById(id).word), RecapColumn("WordFound"));
+		Assert.Equal(new[] { "120 pts", "130 pts", "110 pts" }, RecapColumn("UserScore/UserScoreImage"));
+		Assert.Equal(new[] { "100 pts", "100 pts", "110 pts" }, RecapColumn("OpponentScore/OpponentScoreImage"));
+		TotalScoresLine total = Menu("NewGameRecapController").GetComponentInChildren<TotalScoresLine>();
+		Assert.Equal("360 pts", Text(total, "UserScore"));
+		Assert.Equal("310 pts", Text(total, "OpponentScore"));
+
+		Assert.True(StandIn.RunUntil(() => Scene.CurrentMenu() == "ResultScreen"));
+		Assert.Equal("3", Text(scoreLine, "UserTextNew"));
+		Assert.True(scoreLine.GetComponent<Animator>().HasTrigger("AnimateUser"));
+		ResultScreen result = Menu("ResultScreen").GetComponent<ResultScreen>();
+		Assert.Equal("You won!", result.bottomMessage.text);
+		Assert.Same(result.wonIcon, result.resultIcon.sprite);
+
+		result.shareButton.onClick.Invoke();
+		Assert.Contains("Emma", Facebook.Unity.FB.SharedLinks.Last().title);
+		Menu("ResultScreen/Continue").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("ChallengesScreen", Scene.CurrentMenu());
+	}
+
+	[Fact]
+	public void SummaryListsTheRoundsAndOpensTheRecapOfOne() {
+		TestGame.Start();
+		TestGame.SignIn();
+		Row<FinishedChallenge>("FinishedChallenges", ServerChallenge(2)).GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("ChallengeSummary", Scene.CurrentMenu());
+		ChallengeSummaryScoreLine[] rounds = Menu("ChallengeSummary").GetComponentsInChildren<ChallengeSummaryScoreLine>();
+		Assert.Equal(new[] { "Cuisine", "Nature", "Métiers" }, rounds.Select(round => Text(round, "ThemeName")));
+		// Emma played round 2 first: Camille's score still comes first.
+		Assert.Equal("340 pts", Text(rounds[1], "UserScore"));
+		Assert.Equal("300 pts", Text(rounds[1], "OpponentScore"));
+
+		rounds[1].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
+		Transform recap = Menu("NewGameRecapController");
+		Assert.Equal("Nature", Text(recap, "ThemeBar/ThemeName"));
+		for (int i = 0; i < 100; i++) {
+			StandIn.Frame(0.1f);
+		}
+		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
+		Assert.Equal(new[] { "110 pts", "120 pts", "110 pts" }, RecapColumn("UserScore/UserScoreImage"));
+		Assert.Equal(new[] { "100 pts", "90 pts", "110 pts" }, RecapColumn("OpponentScore/OpponentScoreImage"));
+		Assert.Equal("340 pts", Text(recap.GetComponentInChildren<TotalScoresLine>(), "UserScore"));
+	}
+
+	[Fact]
+	public void ChallengeRowsShowTheirChallengeAndOpenIt() {
+		TestGame.Start();
+		TestGame.SignIn();
+		FinishedChallenge finished = Row<FinishedChallenge>("FinishedChallenges", ServerChallenge(2));
+		Assert.Equal("3 : 0", Text(finished, "Scores"));
+		Assert.Equal("Emma", Text(finished, "Text/OpponentName"));
+		Assert.Same(finished.wonIcon, finished.transform.Find("ResultIcon").GetComponent<Image>().sprite);
+
+		WaitingChallenge waiting = Row<WaitingChallenge>("WaitingChallenges", ServerChallenge(3));
+		Assert.Equal("0 : 0", Text(waiting, "Scores"));
+		Assert.Equal("for Nathan", Text(waiting, "Text/OpponentName"));
+		waiting.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("ChallengeSummary", Scene.CurrentMenu());
+		ChallengeSummaryScoreLine round = Menu("ChallengeSummary").GetComponentsInChildren<ChallengeSummaryScoreLine>().Single();
+		Assert.Equal("270 pts", Text(round, "UserScore"));
+		Assert.Equal("Waiting for the opponent", Text(round, "OpponentScore"));
+
+		ToPlayChallenge toPlay = Row<ToPlayChallenge>("ToPlayChallenges", ServerChallenge(2));
+		Assert.Equal("Finish", Text(toPlay, "ChallengeButton"));
+		toPlay.Model = ServerChallenge(1);
+		Assert.Equal("Lucas", Text(toPlay, "OpponentName"));
+		Assert.Equal("Play", Text(toPlay, "ChallengeButton"));
+		// Lucas won the round before and opened this one: its recap comes before the game.
+		toPlay.transform.Find("ChallengeButton").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
+		Assert.Equal("Sport", Text(Menu("NewGameRecapController"), "ThemeBar/ThemeName"));
+		Assert.Equal("0", Text(Menu("NewGameRecapController"), "ChallengeScoreLine/OpponentText"));
+		Assert.True(StandIn.RunUntil(() => Scene.CurrentMenu() == "VersusMenu"));
+		Assert.Equal("1", Text(Menu("NewGameRecapController"), "ChallengeScoreLine/OpponentTextNew"));
+		Assert.Equal(1, GamesManager.CurrentGameParams.challenge.id);
+	}
+}
