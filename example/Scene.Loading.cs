@@ -32,6 +32,14 @@ public static partial class Scene {
 		AvatarsFeed avatarsFeed = feed.AddComponent<AvatarsFeed>();
 		avatarsFeed.displayObjectPrefab = avatarButton;
 		feed.SetActive(true);
-		selectAvatar.OnWillEnter.AddListener(avatarsFeed.LoadImages);
+		// After a registration the menu offers the starter avatars, else every avatar.
+		selectAvatar.OnWillEnter.AddListener(() => {
+			if (LoginController.IsRegistering) {
+				avatarsFeed.LoadImagesRegistration();
+			} else {
+				avatarsFeed.LoadImages();
+			}
+		});
+		selectAvatar.OnWillExit.AddListener(LoginController.Instance.OnRegistrationOver);
 	}
 }

@@ -72,6 +72,7 @@ public class AccountsTests {
 		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer != null));
 		Assert.Equal("lucas2", LoginController.Instance.CurrentPlayer.pseudo);
 		Assert.Equal("SelectAvatar", Scene.CurrentMenu());
+		Assert.Equal(new[] { 1, 2, 3 }, Scene.Menus.transform.Find("SelectAvatar").GetComponentsInChildren<AvatarButton>().Select(row => row.Model.id));
 		Assert.Equal("zoe@example.com", TestGame.Server.Store.ByPseudo("lucas2").account);
 	}
 
