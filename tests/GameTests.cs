@@ -7,17 +7,10 @@ using Xunit;
 
 public class GameTests {
 
-	/// <summary>A challenge the server holds, as the signed-in player receives it.</summary>
-	static Challenge ServerChallenge(int id) {
-		GameServer.Store store = TestGame.Server.Store;
-		var json = store.ChallengeJson(store.challenges.First(c => c.id == id), store.Player(LoginController.Instance.CurrentPlayer.id));
-		return JSONParser.ParseJSONChallenge(JSON.Parse(json.ToJsonString()));
-	}
-
 	/// <summary>Clicks a row of the challenges to play.</summary>
 	static void ClickChallenge(int id) {
 		ToPlayChallenge row = Object.Instantiate(Resources.Load("UI/ToPlayChallenge") as GameObject).GetComponent<ToPlayChallenge>();
-		row.Model = ServerChallenge(id);
+		row.Model = TestGame.ServerChallenge(id);
 		row.GetComponent<Button>().onClick.Invoke();
 		TestGame.Settle();
 	}

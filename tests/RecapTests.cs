@@ -7,13 +7,6 @@ using Xunit;
 
 public class RecapTests {
 
-	/// <summary>A challenge the server holds, as the signed-in player receives it.</summary>
-	static Challenge ServerChallenge(int id) {
-		GameServer.Store store = TestGame.Server.Store;
-		var json = store.ChallengeJson(store.challenges.First(c => c.id == id), store.Player(LoginController.Instance.CurrentPlayer.id));
-		return JSONParser.ParseJSONChallenge(JSON.Parse(json.ToJsonString()));
-	}
-
 	/// <summary>A row of one of the challenges screen's lists, made from its prefab.</summary>
 	static T Row<T>(string list, Challenge challenge) where T : GenericDisplay<Challenge> {
 		ChallengeOptimizedList challenges = Scene.Menus.transform.Find("ChallengesScreen/" + list).GetComponent<ChallengeOptimizedList>();
@@ -41,7 +34,7 @@ public class RecapTests {
 		TestGame.Start();
 		TestGame.SignIn();
 		// Camille won challenge 2 with its last round, 360 against Emma's 310.
-		Challenge challenge = ServerChallenge(2);
+		Challenge challenge = TestGame.ServerChallenge(2);
 		Round last = challenge.GetLastRound();
 		last.FillScores();
 		GamesManager.SetCurrentParams(new GameParams { challenge = challenge, opponent = challenge.opponent, theme = last.GetTheme(), scores = last.scores });
@@ -75,7 +68,7 @@ public class RecapTests {
 	public void SummaryListsTheRoundsAndOpensTheRecapOfOne() {
 		TestGame.Start();
 		TestGame.SignIn();
-		Row<FinishedChallenge>("FinishedChallenges", ServerChallenge(2)).GetComponent<Button>().onClick.Invoke();
+		Row<FinishedChallenge>("FinishedChallenges", TestGame.ServerChallenge(2)).GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("ChallengeSummary", Scene.CurrentMenu());
 		ChallengeSummaryScoreLine[] rounds = Menu("ChallengeSummary").GetComponentsInChildren<ChallengeSummaryScoreLine>();
 		Assert.Equal(new[] { "Cuisine", "Nature", "Métiers" }, rounds.Select(round => Text(round, "ThemeName")));
@@ -100,12 +93,12 @@ public class RecapTests {
 	public void ChallengeRowsShowTheirChallengeAndOpenIt() {
 		TestGame.Start();
 		TestGame.SignIn();
-		FinishedChallenge finished = Row<FinishedChallenge>("FinishedChallenges", ServerChallenge(2));
+		FinishedChallenge finished = Row<FinishedChallenge>("FinishedChallenges", TestGame.ServerChallenge(2));
 		Assert.Equal("3 : 0", Text(finished, "Scores"));
 		Assert.Equal("Emma", Text(finished, "Text/OpponentName"));
 		Assert.Same(finished.wonIcon, finished.transform.Find("ResultIcon").GetComponent<Image>().sprite);
 
-		WaitingChallenge waiting = Row<WaitingChallenge>("WaitingChallenges", ServerChallenge(3));
+		WaitingChallenge waiting = Row<WaitingChallenge>("WaitingChallenges", TestGame.ServerChallenge(3));
 		Assert.Equal("0 : 0", Text(waiting, "Scores"));
 		Assert.Equal("for Nathan", Text(waiting, "Text/OpponentName"));
 		waiting.GetComponent<Button>().onClick.Invoke();
@@ -114,9 +107,9 @@ public class RecapTests {
 		Assert.Equal("270 pts", Text(round, "UserScore"));
 		Assert.Equal("Waiting for the opponent", Text(round, "OpponentScore"));
 
-		ToPlayChallenge toPlay = Row<ToPlayChallenge>("ToPlayChallenges", ServerChallenge(2));
+		ToPlayChallenge toPlay = Row<ToPlayChallenge>("ToPlayChallenges", TestGame.ServerChallenge(2));
 		Assert.Equal("Finish", Text(toPlay, "ChallengeButton"));
-		toPlay.Model = ServerChallenge(1);
+		toPlay.Model = TestGame.ServerChallenge(1);
 		Assert.Equal("Lucas", Text(toPlay, "OpponentName"));
 		Assert.Equal("Play", Text(toPlay, "ChallengeButton"));
 		// Lucas won the round before and opened this one: its recap comes before the game.

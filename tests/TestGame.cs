@@ -53,6 +53,13 @@ public static class TestGame {
 		StandIn.RunUntil(() => false, seconds);
 	}
 
+	/// <summary>A challenge the server holds, as the signed-in player receives it.</summary>
+	public static Obtebex.DataStructs.Challenge ServerChallenge(int id) {
+		GameServer.Store store = Server.Store;
+		var json = store.ChallengeJson(System.Linq.Enumerable.First(store.challenges, c => c.id == id), store.Player(LoginController.Instance.CurrentPlayer.id));
+		return JSONParser.ParseJSONChallenge(SimpleJSON.JSON.Parse(json.ToJsonString()));
+	}
+
 	/// <summary>The popup shown last, or null.</summary>
 	public static Popup LastPopup() {
 		Popup[] popups = PopupCanvas.Instance.GetComponentsInChildren<Popup>();
