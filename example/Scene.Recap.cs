@@ -67,19 +67,35 @@ public static partial class Scene {
 			rounds.SetActive(true);
 		});
 
-		// The three lists of the challenges screen, one a kind of row.
-		Transform challenges = Menus.transform.Find("ChallengesScreen");
-		ChallengeList(challenges, "ToPlayChallenges", RecapPrefab<ToPlayChallenge>("ToPlayChallenge").gameObject);
-		ChallengeList(challenges, "WaitingChallenges", RecapPrefab<WaitingChallenge>("WaitingChallenge").gameObject);
-		ChallengeList(challenges, "FinishedChallenges", finishedRow.gameObject);
+		// The three lists of the challenges screen, one a kind of row, in a Scroll Rect with its pull
+		// to refresh. GamesManager loads them on the screen's entry and on a refresh.
+		GamesManager games = GamesManager.Instance;
+		MenuParams challenges = Menus.transform.Find("ChallengesScreen").GetComponent<MenuParams>();
+		GameObject scroll = Inactive("ScrollRect", challenges.transform);
+		ScrollRect scrollRect = scroll.AddComponent<ScrollRect>();
+		games.toPlayChallenges = ChallengeList(scrollRect.content, "ToPlayChallenges", RecapPrefab<ToPlayChallenge>("ToPlayChallenge").gameObject);
+		games.waitingChallenges = ChallengeList(scrollRect.content, "WaitingChallenges", RecapPrefab<WaitingChallenge>("WaitingChallenge").gameObject);
+		games.finishedChallenges = ChallengeList(scrollRect.content, "FinishedChallenges", finishedRow.gameObject);
+		PullToRefreshScrollListener pull = scroll.AddComponent<PullToRefreshScrollListener>();
+		pull.OnRefresh = new UnityEngine.Events.UnityEvent();
+		pull.OnRefresh.AddListener(games.LoadChallenges);
+		pull.pullToRefreshContainer = scroll.transform.Find("PullToRefresh");
+		pull.iconFull = scroll.transform.Find("PullToRefresh/IconFull").GetComponent<Image>();
+		pull.refreshText = scroll.transform.Find("PullToRefresh/Text").GetComponent<Text>();
+		pull.threshold = 50f;
+		pull.pullLength = 100f;
+		scrollRect.onValueChanged.AddListener(pull.ValueChangedHandler);
+		scroll.SetActive(true);
+		challenges.OnWillEnter.AddListener(games.LoadChallenges);
 	}
 
-	static void ChallengeList(Transform screen, string name, GameObject rowPrefab) {
-		GameObject go = Inactive(name, screen);
+	static ChallengeOptimizedList ChallengeList(Transform content, string name, GameObject rowPrefab) {
+		GameObject go = Inactive(name, content);
 		ChallengeOptimizedList list = go.AddComponent<ChallengeOptimizedList>();
 		list.viewPrefab = rowPrefab;
 		list.preloadedViews = 5;
 		go.SetActive(true);
+		return list;
 	}
 
 	/// <summary>The engine's prefab "UI/name" and its game component.</summary>

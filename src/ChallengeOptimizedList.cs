@@ -2,18 +2,8 @@ using UnityEngine;
 using Obtebex.DataStructs;
 
 /// <summary>
-/// All list behaviour comes from OptimizedVList. The empty Start and Update add nothing.
+/// All list behaviour comes from OptimizedVList.
 /// </summary>
 public class ChallengeOptimizedList : OptimizedVList<Challenge> {
-
-	void Start ()
-	{
-		
-	}
-
-	void Update ()
-	{
-		
-	}
 
 }

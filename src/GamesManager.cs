@@ -33,6 +33,13 @@ public class GamesManager : MonoBehaviour {
 	/// </summary>
 	public float gameDuration = 60f;
 
+	/// <summary>
+	/// The three lists of ChallengesScreen.
+	/// </summary>
+	public ChallengeOptimizedList toPlayChallenges;
+	public ChallengeOptimizedList waitingChallenges;
+	public ChallengeOptimizedList finishedChallenges;
+
 	private List<Word> words;
 	private int nextWordIndex;
 	private List<float> wordsTimes;
@@ -88,20 +95,54 @@ public class GamesManager : MonoBehaviour {
 	/// </summary>
 	void PlayChallenge(Challenge challenge) {
 		Round lastRound = challenge.GetLastRound();
+		bool isFinished = challenge.challengeStatusId == "finished";
 		GameParams gameParams = new GameParams {
 			challenge = challenge,
 			opponent = challenge.opponent,
-			theme = IsPlayersSecondGame(lastRound) ? lastRound.GetTheme() : null,
+			theme = (isFinished || IsPlayersSecondGame(lastRound)) ? lastRound.GetTheme() : null,
 			scores = new RoundScores()
 		};
 		SetCurrentParams(gameParams);
 
-		bool isFinished = challenge.challengeStatusId == "finished";
 		if (isFinished) {
 			lastRound.FillScores();
 			gameParams.scores = lastRound.scores;
 		}
 		EventManager.Instance.TriggerRequestMenu((isFinished || ShouldStartGameAfterRecap) ? "NewGameRecapController" : "VersusMenu");
+	}
+
+	/// <summary>
+	/// Loads the player's challenges into the lists of ChallengesScreen: bound to the screen's entry
+	/// and to its pull-to-refresh.
+	/// </summary>
+	public void LoadChallenges() {
+		RemoteRequest request = RemoteRequest.GetNewRequest("GetChallenges");
+		request.SetRequest(new APIRequest {
+			url = "/challenge",
+			successCallback = OnChallengesReceived,
+			failureCallback = OnChallengesLoadingFailure
+		});
+		request.SetAuthorization(LoginController.Auth);
+		request.SendRequest();
+	}
+
+	void OnChallengesReceived(APIResponse r, Hashtable args) {
+		JSONNode data = JSON.Parse(r.body)["data"];
+		toPlayChallenges.SetModels(ParseChallenges(data["toPlay"]));
+		waitingChallenges.SetModels(ParseChallenges(data["waiting"]));
+		finishedChallenges.SetModels(ParseChallenges(data["finished"]));
+	}
+
+	static List<Challenge> ParseChallenges(JSONNode data) {
+		List<Challenge> challenges = new List<Challenge>();
+		foreach (JSONNode node in data.AsArray) {
+			challenges.Add(JSONParser.ParseJSONChallenge(node));
+		}
+		return challenges;
+	}
+
+	void OnChallengesLoadingFailure(APIResponse r, Hashtable args) {
+		Debug.Log("Challenges loading failure : " + r.body);
 	}
 
 	void HandleOnFriendClicked(Friendship friendship) {

@@ -34,6 +34,9 @@ public class OptimizedVList<T> : MonoBehaviour {
 	private void PreloadView() {
 		if (viewPrefab != null) {
 			GameObject go = Instantiate(viewPrefab) as GameObject;
+			go.transform.SetParent(contentArea, false);
+			go.SetActive(false);
+			availableViews.Add(go);
 		} else {
 			Debug.LogErrorFormat("No view prefab for list {0}", gameObject.name);
 		}
@@ -43,8 +46,14 @@ public class OptimizedVList<T> : MonoBehaviour {
 		// Example: index 3 with 80-unit rows sits 240 units below the top.
 		return index * elHeight;
 	}
-	private void SetModels(List<T> models) {
+	public void SetModels(List<T> models) {
 		this.models = models;
+		// A reload takes back the views in use; those it needs are shown again.
+		foreach (GameObject view in inUseViews) {
+			view.SetActive(false);
+		}
+		availableViews.InsertRange(0, inUseViews);
+		inUseViews.Clear();
 
 		// Example: 10 models of 80 units give 800 units of content.
 		contentHeight = elHeight * models.Count;
@@ -57,7 +66,8 @@ public class OptimizedVList<T> : MonoBehaviour {
 		for (int i = 0; i < models.Count; ++i) {
 			if (availableViews.Count == 0) {
 				PreloadView();
-			} else {
+			}
+			if (availableViews.Count > 0) {
 				// Each model takes the first free view and moves it from the free pool to the
 				// in-use list.
 				GameObject el = availableViews[0];
@@ -67,12 +77,13 @@ public class OptimizedVList<T> : MonoBehaviour {
 				GenericDisplay<T> display = el.GetComponent<BaseGenericDisplay>() as GenericDisplay<T>;
 
 				float y = GetModelY(i);
+				el.SetActive(true);
 				display.Model = models[i];
 
 				// Left and right are both set to the full content width so rows stretch across.
 				elRect.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Right, 0f, contentArea.rect.width);
 				elRect.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, 0f, contentArea.rect.width);
-				elRect.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, -y, elHeight);
+				elRect.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, y, elHeight);
 
 				inUseViews.Add(el);
 				availableViews.Remove(el);

@@ -1,6 +1,5 @@
 using System.Linq;
 using Obtebex.DataStructs;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,9 +8,14 @@ public class GameTests {
 
 	/// <summary>Clicks a row of the challenges to play.</summary>
 	static void ClickChallenge(int id) {
-		ToPlayChallenge row = Object.Instantiate(Resources.Load("UI/ToPlayChallenge") as GameObject).GetComponent<ToPlayChallenge>();
-		row.Model = TestGame.ServerChallenge(id);
-		row.GetComponent<Button>().onClick.Invoke();
+		TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", id).GetComponent<Button>().onClick.Invoke();
+		TestGame.Settle();
+	}
+
+	/// <summary>Clicks a suggested player's row of FriendsMenu: a challenge against them.</summary>
+	static void ChallengeSuggested(string pseudo) {
+		Transform suggestions = Scene.Menus.transform.Find("FriendsMenu/Suggestions/List");
+		suggestions.Cast<Transform>().First(row => row.Find("FriendName").GetComponent<Text>().text == pseudo).GetComponent<Button>().onClick.Invoke();
 		TestGame.Settle();
 	}
 
@@ -44,10 +48,16 @@ public class GameTests {
 		return new string(Object.FindObjectOfType<InputWord>().GetComponentsInChildren<Slot>().Select(s => s.HasKey ? s.Key.Letter : '_').ToArray());
 	}
 
-	/// <summary>The word to find: Musique's words each have their own first letter.</summary>
-	static Word Target() {
+	/// <summary>The theme's words that fit the placed letters.</summary>
+	static Word[] Fitting() {
 		string placed = Placed();
-		return ThemesManager.GetWordsForTheme(GamesManager.CurrentGameParams.theme).Single(w => w.word[0] == placed[0]);
+		return ThemesManager.GetWordsForTheme(GamesManager.CurrentGameParams.theme)
+			.Where(w => w.word.Length == placed.Length && Enumerable.Range(0, placed.Length).All(i => placed[i] == '_' || placed[i] == w.word[i])).ToArray();
+	}
+
+	/// <summary>The word to find (Musique's words each have their own first letter).</summary>
+	static Word Target() {
+		return Fitting().Single();
 	}
 
 	static void Press(char letter) {
@@ -62,34 +72,22 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void ChallengeRowPlaysItsRoundAfterTheRecapOfTheRoundBefore() {
+	public void SuggestedPlayerIsChallengedAndTheSameRoundOffersTheSameThemes() {
 		TestGame.Start();
 		TestGame.SignIn();
-		ClickChallenge(1);
-
-		GameParams gameParams = GamesManager.CurrentGameParams;
-		Assert.Equal("Lucas", gameParams.opponent.pseudo);
-		Assert.Equal("Musique", gameParams.theme.name);
-		// Lucas completed round 2, then opened round 3: its recap comes first.
-		Assert.True(GamesManager.Instance.ShouldStartGameAfterRecap);
-		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
-	}
-
-	[Fact]
-	public void SuggestedPlayerIsChallengedAndTheirRoundOpensOnAChosenTheme() {
-		TestGame.Start();
-		TestGame.SignIn();
-		GameServer.Store store = TestGame.Server.Store;
-		FriendSuggestion row = Object.Instantiate(Resources.Load("UI/FriendSuggestion") as GameObject).GetComponent<FriendSuggestion>();
-		row.Model = JSON.Parse(store.PlayerJson(store.Player(5), store.Player(1), false).ToJsonString()).ParseJSONPlayer();
-		row.GetComponent<Button>().onClick.Invoke();
-		TestGame.Settle();
-
-		Assert.Contains(store.challenges, c => c.userId == 1 && c.opponentId == 5);
+		ChallengeSuggested("Léa");
+		GameServer.ChallengeRec challenge = TestGame.Server.Store.challenges.Single(c => c.userId == 1 && c.opponentId == 5);
 		Assert.Equal("VersusMenu", Scene.CurrentMenu());
-		ToSelectTheme[] themes = OfferedThemes();
-		Assert.Equal(3, themes.Length);
+		string[] offered = OfferedThemes().Select(t => t.Theme.name).ToArray();
+		Assert.Equal(3, offered.Length);
 
+		// Left, the challenge waits among those to play; its round offers the same themes again.
+		ClickChallenge(challenge.id);
+		Assert.Equal(offered, OfferedThemes().Select(t => t.Theme.name));
+		// Round 8 against Léa (5): seed (8 + 1) * (5 + 1) - 1.
+		Assert.Equal(ThemesManager.Instance.GetRandomThemes(3, 53).Select(t => t.name), offered);
+
+		ToSelectTheme[] themes = OfferedThemes();
 		themes[1].GetComponent<Button>().onClick.Invoke();
 		TestGame.Settle();
 		Assert.Same(themes[1].Theme, GamesManager.CurrentGameParams.theme);
@@ -98,24 +96,16 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void SameRoundAndOpponentOfferTheSameThemes() {
-		TestGame.Start();
-		TestGame.SignIn();
-		ClickChallenge(3);
-		string[] offered = OfferedThemes().Select(t => t.Theme.name).ToArray();
-
-		EventManager.Instance.TriggerRequestMenu("ChallengesScreen");
-		ClickChallenge(3);
-		Assert.Equal(offered, OfferedThemes().Select(t => t.Theme.name));
-		// Round 7 against Nathan (6): seed (7 + 1) * (6 + 1) - 1.
-		Assert.Equal(ThemesManager.Instance.GetRandomThemes(3, 55).Select(t => t.name), offered);
-	}
-
-	[Fact]
 	public void GameOutOfTurnIsRefusedWithAPopup() {
 		TestGame.Start();
 		TestGame.SignIn();
-		ClickChallenge(3);
+		ChallengeSuggested("Léa");
+		GameServer.Store store = TestGame.Server.Store;
+		GameServer.ChallengeRec challenge = store.challenges.Single(c => c.userId == 1 && c.opponentId == 5);
+		ToPlayChallenge row = TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", challenge.id);
+		// Meanwhile, Camille plays that game on another phone.
+		store.PostGame(challenge, store.Player(1), new GameServer.GameRec { userId = 1, themeId = 1 }, 0, 0);
+		row.GetComponent<Button>().onClick.Invoke();
 		OfferedThemes()[0].GetComponent<Button>().onClick.Invoke();
 		TestGame.Settle();
 
@@ -124,6 +114,72 @@ public class GameTests {
 		Assert.False(Versus("GameInfos").gameObject.activeInHierarchy);
 		popup.transform.Find("Box/Buttons/CancelButton").GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("ChallengesScreen", Scene.CurrentMenu());
+	}
+
+	/// <summary>Runs frames of a tenth of a second until the condition holds.</summary>
+	static void RunFastUntil(System.Func<bool> condition) {
+		for (int i = 0; i < 1000 && !condition(); i++) {
+			StandIn.Frame(0.1f);
+		}
+		Assert.True(condition());
+	}
+
+	/// <summary>Plays the challenge's row of the list to play, on the first theme offered where
+	/// one is to choose; finds one word or none; then runs the recap to the screen it leads to.</summary>
+	static void PlayRow(int id, bool findWord) {
+		ClickChallenge(id);
+		RunFastUntil(() => Scene.CurrentMenu() == "VersusMenu");
+		if (OfferedThemes().Length > 0) {
+			OfferedThemes()[0].GetComponent<Button>().onClick.Invoke();
+		}
+		TestGame.Settle();
+		Versus("GameInfos/PlayersLine").gameObject.SendMessage("VersusAnimationEnd");
+		RunFastUntil(() => GameObject.Find("GameCanvas") != null);
+		if (findWord) {
+			if (Fitting().Length > 1) {
+				GameObject.Find("GameCanvas/HintButton").GetComponent<Button>().onClick.Invoke();
+				StandIn.Frame();
+			}
+			string placed = Placed();
+			Type(new string(Target().word.Where((c, i) => placed[i] == '_').ToArray()));
+			RunFastUntil(() => GamesManager.CurrentGameParams.scores.wordsFound.Count == 1);
+		}
+		StandIn.Frame(GamesManager.Instance.gameDuration);
+		TestGame.Settle();
+		RunFastUntil(() => Scene.CurrentMenu() != "NewGameRecapController");
+		TestGame.Settle();
+	}
+
+	static void SignInAs(string login, string password) {
+		LoginController.Instance.Logout();
+		TestGame.SignIn(login, password);
+	}
+
+	[Fact]
+	public void AChallengeIsPlayedThroughTheListsUntilItsResult() {
+		TestGame.Start();
+		TestGame.SignIn();
+		ChallengeSuggested("Nathan");
+		int id = TestGame.Server.Store.challenges.Last().id;
+		Assert.NotNull(TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", id));
+		PlayRow(id, true);
+		Assert.NotNull(TestGame.ChallengeRow<WaitingChallenge>("WaitingChallenges", id));
+
+		// Nathan answers round 1, then opens round 2; Camille answers it, then opens round 3.
+		SignInAs("nathan@example.com", "nuage55");
+		PlayRow(id, false);
+		PlayRow(id, false);
+		SignInAs("camille@example.com", "soleil42");
+		PlayRow(id, true);
+		PlayRow(id, true);
+		// Nathan's game ends the challenge: Camille won its three rounds.
+		SignInAs("nathan@example.com", "nuage55");
+		PlayRow(id, false);
+		Assert.Equal("ResultScreen", Scene.CurrentMenu());
+		Assert.Equal("You lost!", Scene.Menus.transform.Find("ResultScreen").GetComponent<ResultScreen>().bottomMessage.text);
+		Scene.Menus.transform.Find("ResultScreen/Continue").GetComponent<Button>().onClick.Invoke();
+		TestGame.Settle();
+		Assert.Equal("0 : 3", TestGame.ChallengeRow<FinishedChallenge>("FinishedChallenges", id).transform.Find("Scores").GetComponent<Text>().text);
 	}
 
 	[Fact]

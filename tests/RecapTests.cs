@@ -1,20 +1,9 @@
 using System.Linq;
-using Obtebex.DataStructs;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class RecapTests {
-
-	/// <summary>A row of one of the challenges screen's lists, made from its prefab.</summary>
-	static T Row<T>(string list, Challenge challenge) where T : GenericDisplay<Challenge> {
-		ChallengeOptimizedList challenges = Scene.Menus.transform.Find("ChallengesScreen/" + list).GetComponent<ChallengeOptimizedList>();
-		GameObject row = Object.Instantiate(challenges.viewPrefab);
-		row.transform.SetParent(challenges.transform, false);
-		row.GetComponent<T>().Model = challenge;
-		return row.GetComponent<T>();
-	}
 
 	static string Text(Component parent, string path) {
 		return parent.transform.Find(path).GetComponent<Text>().text;
@@ -33,13 +22,10 @@ public class RecapTests {
 	public void RecapOfTheLastGameShowsTheLinesThePointThenTheResult() {
 		TestGame.Start();
 		TestGame.SignIn();
-		// Camille won challenge 2 with its last round, 360 against Emma's 310.
-		Challenge challenge = TestGame.ServerChallenge(2);
-		Round last = challenge.GetLastRound();
-		last.FillScores();
-		GamesManager.SetCurrentParams(new GameParams { challenge = challenge, opponent = challenge.opponent, theme = last.GetTheme(), scores = last.scores });
-
-		EventManager.Instance.TriggerRequestMenu("NewGameRecapController");
+		// Camille won challenge 2 with its last round, 360 against Emma's 310; Emma played last.
+		ToPlayChallenge toFinish = TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", 2);
+		Assert.Equal("Finish", Text(toFinish, "ChallengeButton"));
+		toFinish.GetComponent<Button>().onClick.Invoke();
 		Transform scoreLine = Menu("NewGameRecapController/ChallengeScoreLine");
 		Assert.Equal("2", Text(scoreLine, "UserText"));
 		Assert.Equal("Métiers", Text(Menu("NewGameRecapController"), "ThemeBar/ThemeName"));
@@ -68,7 +54,13 @@ public class RecapTests {
 	public void SummaryListsTheRoundsAndOpensTheRecapOfOne() {
 		TestGame.Start();
 		TestGame.SignIn();
-		Row<FinishedChallenge>("FinishedChallenges", TestGame.ServerChallenge(2)).GetComponent<Button>().onClick.Invoke();
+		// Listed once to finish, challenge 2 is then among the finished ones.
+		TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", 2);
+		FinishedChallenge finished = TestGame.ChallengeRow<FinishedChallenge>("FinishedChallenges", 2);
+		Assert.Equal("3 : 0", Text(finished, "Scores"));
+		Assert.Equal("Emma", Text(finished, "Text/OpponentName"));
+		Assert.Same(finished.wonIcon, finished.transform.Find("ResultIcon").GetComponent<Image>().sprite);
+		finished.GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("ChallengeSummary", Scene.CurrentMenu());
 		ChallengeSummaryScoreLine[] rounds = Menu("ChallengeSummary").GetComponentsInChildren<ChallengeSummaryScoreLine>();
 		Assert.Equal(new[] { "Cuisine", "Nature", "Métiers" }, rounds.Select(round => Text(round, "ThemeName")));
@@ -93,12 +85,7 @@ public class RecapTests {
 	public void ChallengeRowsShowTheirChallengeAndOpenIt() {
 		TestGame.Start();
 		TestGame.SignIn();
-		FinishedChallenge finished = Row<FinishedChallenge>("FinishedChallenges", TestGame.ServerChallenge(2));
-		Assert.Equal("3 : 0", Text(finished, "Scores"));
-		Assert.Equal("Emma", Text(finished, "Text/OpponentName"));
-		Assert.Same(finished.wonIcon, finished.transform.Find("ResultIcon").GetComponent<Image>().sprite);
-
-		WaitingChallenge waiting = Row<WaitingChallenge>("WaitingChallenges", TestGame.ServerChallenge(3));
+		WaitingChallenge waiting = TestGame.ChallengeRow<WaitingChallenge>("WaitingChallenges", 3);
 		Assert.Equal("0 : 0", Text(waiting, "Scores"));
 		Assert.Equal("for Nathan", Text(waiting, "Text/OpponentName"));
 		waiting.GetComponent<Button>().onClick.Invoke();
@@ -107,14 +94,14 @@ public class RecapTests {
 		Assert.Equal("270 pts", Text(round, "UserScore"));
 		Assert.Equal("Waiting for the opponent", Text(round, "OpponentScore"));
 
-		ToPlayChallenge toPlay = Row<ToPlayChallenge>("ToPlayChallenges", TestGame.ServerChallenge(2));
-		Assert.Equal("Finish", Text(toPlay, "ChallengeButton"));
-		toPlay.Model = TestGame.ServerChallenge(1);
+		ToPlayChallenge toPlay = TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", 1);
 		Assert.Equal("Lucas", Text(toPlay, "OpponentName"));
 		Assert.Equal("Play", Text(toPlay, "ChallengeButton"));
-		// Lucas won the round before and opened this one: its recap comes before the game.
+		// Lucas won the round before and opened this one on Musique: its recap comes before the game.
 		toPlay.transform.Find("ChallengeButton").GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
+		Assert.True(GamesManager.Instance.ShouldStartGameAfterRecap);
+		Assert.Equal("Musique", GamesManager.CurrentGameParams.theme.name);
 		Assert.Equal("Sport", Text(Menu("NewGameRecapController"), "ThemeBar/ThemeName"));
 		Assert.Equal("0", Text(Menu("NewGameRecapController"), "ChallengeScoreLine/OpponentText"));
 		Assert.True(StandIn.RunUntil(() => Scene.CurrentMenu() == "VersusMenu"));

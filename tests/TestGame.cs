@@ -53,11 +53,12 @@ public static class TestGame {
 		StandIn.RunUntil(() => false, seconds);
 	}
 
-	/// <summary>A challenge the server holds, as the signed-in player receives it.</summary>
-	public static Obtebex.DataStructs.Challenge ServerChallenge(int id) {
-		GameServer.Store store = Server.Store;
-		var json = store.ChallengeJson(System.Linq.Enumerable.First(store.challenges, c => c.id == id), store.Player(LoginController.Instance.CurrentPlayer.id));
-		return JSONParser.ParseJSONChallenge(SimpleJSON.JSON.Parse(json.ToJsonString()));
+	/// <summary>The row of a challenge in a list of the challenges screen, entered first.</summary>
+	public static T ChallengeRow<T>(string list, int id) where T : GenericDisplay<Obtebex.DataStructs.Challenge> {
+		EventManager.Instance.TriggerRequestMenu("ChallengesScreen");
+		Settle();
+		Transform rows = Scene.Menus.transform.Find("ChallengesScreen/ScrollRect/Content/" + list);
+		return System.Linq.Enumerable.Single(rows.GetComponentsInChildren<T>(), row => row.Model.id == id);
 	}
 
 	/// <summary>The popup shown last, or null.</summary>

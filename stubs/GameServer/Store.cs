@@ -40,10 +40,12 @@ namespace GameServer {
 	public class RoundRec { public int id; public string modificationDate; public GameRec firstGame, secondGame; }
 
 	/// <summary>userId created the challenge and plays the first game; status is "waiting" (the
-	/// opponent has not played yet), "accepted" or "finished". eloChange is the creator's.</summary>
+	/// opponent has not played yet), "accepted" or "finished". eloChange is the creator's. reviewedBy:
+	/// the players who have been listed the finished challenge to finish.</summary>
 	public class ChallengeRec {
 		public int id, userId, opponentId, eloChange;
 		public string status, modificationDate;
+		public HashSet<int> reviewedBy = new();
 		public List<RoundRec> rounds = new();
 	}
 
