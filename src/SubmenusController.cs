@@ -118,7 +118,7 @@ public class SubmenusController : MonoBehaviour {
 			if(visitedSubmenus.Count > 1){
 				// Pops the current entry and shows the new top with goingBack set, so it is not
 				// pushed again.
-				visitedSubmenus.Remove (visitedSubmenus[visitedSubmenus.Count-1]);
+				visitedSubmenus.RemoveAt (visitedSubmenus.Count-1);
 				GoToSubmenu (visitedSubmenus[visitedSubmenus.Count-1].name, true);
 			}else if (visitedSubmenus.Count > 0) {
 				GoToSubmenu (visitedSubmenus[0].name, true);

@@ -128,6 +128,19 @@ public class AccountsTests {
 	}
 
 	[Fact]
+	public void ClosingTheChangedEmailPopupGoesBackOneScreenWhenTheAccountScreenWasSeenTwice() {
+		TestGame.Start();
+		TestGame.SignIn();
+		for (int i = 0; i < 2; i++) {
+			Scene.UI.menuBar.transform.Find("ProfileButton").GetComponent<Button>().onClick.Invoke();
+			Scene.Menus.transform.Find("MyProfileMenu/ScrollRect/VerticalList/PlayerPresentation/UserRankingBox/MyAccountButton").GetComponent<Button>().onClick.Invoke();
+		}
+		Submit("PersonalInformations/EmailForm", "NewEmailField", "camille@new.example", "PasswordField", "soleil42");
+		TestGame.LastPopup().GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("MyProfileMenu", Scene.CurrentMenu());
+	}
+
+	[Fact]
 	public void ChangedPseudoAndEmailSignInAgain() {
 		TestGame.Start();
 		OpenAccountScreen();
