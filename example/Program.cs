@@ -1,6 +1,6 @@
 // The start: builds the first scene, runs frames until loading is done, signs in through
 // AutomaticTestLogin with the login and password of the command line, prints what the screen
-// shows, and exits.
+// shows, and quits as the engine does (PlayerPrefs are written then).
 using System;
 using UnityEngine;
 
@@ -25,12 +25,13 @@ public static class Program {
 		StandIn.RunUntil(() => false, 0.5f);
 
 		Console.WriteLine("Menu shown: " + Scene.CurrentMenu());
-		if (!signedIn) {
+		if (signedIn) {
+			var player = LoginController.Instance.CurrentPlayer;
+			Console.WriteLine("Signed in: " + player.pseudo + " (id " + player.id + ", level " + (player.statistics == null ? 0 : player.statistics.level) + ")");
+		} else {
 			Console.WriteLine("Not signed in.");
-			return 1;
 		}
-		var player = LoginController.Instance.CurrentPlayer;
-		Console.WriteLine("Signed in: " + player.pseudo + " (id " + player.id + ", level " + (player.statistics == null ? 0 : player.statistics.level) + ")");
-		return 0;
+		StandIn.Quit();
+		return signedIn ? 0 : 1;
 	}
 }

@@ -88,6 +88,22 @@ public class AccountsTests {
 	}
 
 	[Fact]
+	public void AtExitTheNewPasswordAndTheSignOutAreKeptForTheNextLaunch() {
+		TestGame.Start();
+		OpenAccountScreen();
+		Submit("PersonalInformations/PasswordForm", "ActualPasswordField", "soleil42", "NewPasswordField", "ciel2024", "ConfirmPasswordField", "ciel2024");
+		StandIn.Quit();
+		TestGame.Start(keepPlayerPrefs: true);
+		Assert.Equal("Camille", LoginController.Instance.CurrentPlayer.pseudo);
+
+		Scene.Menus.transform.Find("PersonalInformations/LogoutButton").GetComponent<Button>().onClick.Invoke();
+		StandIn.Quit();
+		TestGame.Start(keepPlayerPrefs: true);
+		Assert.False(LoginController.IsLoggedIn);
+		Assert.Equal("HomeScreen", Scene.CurrentMenu());
+	}
+
+	[Fact]
 	public void PasswordResetIsSentForAKnownAccountOnly() {
 		TestGame.Start();
 		Submit("HomeScreen/PasswordForgottenForm", "EmailField", "nobody@example.com");

@@ -9,16 +9,14 @@ using Xunit;
 
 /// <summary>
 /// Starts the game as a new process would: a fresh server stand-in on a free loopback port, the
-/// engine and the game's statics reset, the first scene built and loaded.
+/// engine and the game's statics reset, the first scene built and loaded. A relaunch
+/// (keepPlayerPrefs) keeps the player's prefs and the running server.
 /// </summary>
 public static class TestGame {
 
 	public static GameServer.Server Server;
 
 	public static void Start(bool keepPlayerPrefs = false, bool load = true) {
-		if (Server != null) {
-			Server.Stop();
-		}
 		if (!keepPlayerPrefs) {
 			StandIn.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(StandIn.PersistentDataPath);
@@ -28,10 +26,15 @@ public static class TestGame {
 		Environment.SetEnvironmentVariable("FACEBOOK_TOKEN", null);
 		Environment.SetEnvironmentVariable("FACEBOOK_USER_ID", null);
 
-		string prefix = GameServer.Server.FreePrefix();
-		Server = new GameServer.Server();
-		Server.Start(prefix);
-		Environment.SetEnvironmentVariable("API_URL", prefix);
+		if (!keepPlayerPrefs) {
+			if (Server != null) {
+				Server.Stop();
+			}
+			string prefix = GameServer.Server.FreePrefix();
+			Server = new GameServer.Server();
+			Server.Start(prefix);
+			Environment.SetEnvironmentVariable("API_URL", prefix);
+		}
 
 		Scene.Build();
 		StandIn.Frame();

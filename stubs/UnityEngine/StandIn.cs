@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: StandIn, the host that drives it (not an engine
-// class): the frame loop, end-of-frame destroys, and the settings the engine would hold.
+// class): the frame loop, end-of-frame destroys, the quit step, and the settings the engine
+// would hold.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -76,6 +77,14 @@ namespace UnityEngine {
 				Thread.Sleep(2);
 			}
 			return true;
+		}
+
+		/// <summary>The engine's quit step: OnApplicationQuit to every live script, then PlayerPrefs
+		/// written to their file.</summary>
+		public static void Quit() {
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (!mb.m_Destroyed && mb.m_Awoken && mb.gameObject.activeInHierarchy) Lifecycle.Call(mb, "OnApplicationQuit");
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>Destroys every object now (for tests) and clears the engine's state: time 0, time
