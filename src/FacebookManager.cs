@@ -18,6 +18,8 @@ public class FacebookManager : MonoBehaviour {
 	public Dictionary<string, Texture2D> FacebookProfilePictures { get { return facebookProfilePictures; } }
 
 	const string FACEBOOK_URL = "http://www.facebook.com/dialog/feed";
+	// Pictures come from the setting FACEBOOK_GRAPH_URL, by default the game server's placeholder images.
+	static string GraphUrl { get { return Environment.GetEnvironmentVariable("FACEBOOK_GRAPH_URL") ?? RemoteRequest.ApiUrl + "/image/"; } }
 
 	public static bool migratingAccount = false;
 	static bool isCreatingAccount = false;
@@ -359,7 +361,7 @@ public class FacebookManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator GetPictureCallback(string facebookId){
 		Debug.LogError("facebookId : " + facebookId);
-		WWW url = new WWW("https://graph.facebook.com/" + facebookId + "/picture?type=large");
+		WWW url = new WWW(GraphUrl + facebookId + "/picture?type=large");
 		profilePicture = new Texture2D (128, 128, TextureFormat.ARGB32, false);
 		yield return url;
 		url.LoadImageIntoTexture (profilePicture);
@@ -376,7 +378,7 @@ public class FacebookManager : MonoBehaviour {
 	/// already holding it shows the new image.
 	/// </summary>
 	public IEnumerator GetProfilePictureCallback(string facebookId) {
-		WWW url = new WWW("https://graph.facebook.com/" + facebookId + "/picture?type=large");
+		WWW url = new WWW(GraphUrl + facebookId + "/picture?type=large");
 		yield return url;
 		if (!facebookProfilePictures.ContainsKey(facebookId)) {
 			Directory.CreateDirectory(Application.persistentDataPath + Path.DirectorySeparatorChar + "FacebookProfilePicture");
