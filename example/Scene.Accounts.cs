@@ -1,6 +1,7 @@
-// The host's part, accounts: the HomeScreen's sign-in, registration and password-reset forms, and
-// the account screen PersonalInformations. Each form is a FormHandler that sends its fields, keyed
-// by their names, to LoginController; each field has its InputValidator.
+// The host's part, accounts: the HomeScreen's sign-in, registration and password-reset forms and
+// its Facebook sign-in, and the account screen PersonalInformations (its forms, the sign-out, the
+// Facebook and the avatar buttons). Each form is a FormHandler that sends its fields, keyed by
+// their names, to LoginController; each field has its InputValidator.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,6 +26,7 @@ public static partial class Scene {
 			AccountField("password", FieldRule(ValidationType.MinLength, "6")));
 		AccountForm(home, "PasswordForgottenForm", "AskForPasswordReset",
 			AccountField("EmailField", FieldRule(ValidationType.Email)));
+		AccountButton(home, "FacebookButton").onClick.AddListener(FacebookManager.Instance.FBLogin);
 
 		Menu("PersonalInformations", menu => {
 			PersonalInformations infos = menu.gameObject.AddComponent<PersonalInformations>();
@@ -46,7 +48,17 @@ public static partial class Scene {
 			logout.transform.SetParent(menu.transform, false);
 			logout.onClick.AddListener(LoginController.Instance.Logout);
 			logout.onClick.AddListener(() => EventManager.Instance.TriggerRequestMenu("HomeScreen"));
+			// Its popup offers a player not connected to Facebook to move the account to it.
+			AccountButton(menu.transform, "FacebookButton").onClick.AddListener(FacebookManager.Instance.GetProfilePicture);
+			AccountButton(menu.transform, "ChangeAvatarButton").onClick.AddListener(() => EventManager.Instance.TriggerRequestMenu("SelectAvatar"));
 		});
+	}
+
+	/// <summary>A button named name under parent.</summary>
+	static Button AccountButton(Transform parent, string name) {
+		Button button = new GameObject(name).AddComponent<Button>();
+		button.transform.SetParent(parent, false);
+		return button;
 	}
 
 	/// <summary>A form under parent holding the fields and a SubmitButton that submits it.</summary>

@@ -31,7 +31,10 @@ public static partial class Scene {
 
 			FacebookFriendsFeed facebookFriends = root.Find("FacebookFriends/List").gameObject.AddComponent<FacebookFriendsFeed>();
 			facebookFriends.displayObjectPrefab = Resources.Load("UI/InviteFacebookFriendButton") as GameObject;
-			root.Find("FacebookFriends/LoadButton").GetComponent<Button>().onClick.AddListener(FacebookManager.Instance.LoadFacebookFriends);
+			// The load button asks for the player's Facebook picture: a player not connected to
+			// Facebook gets the offer to connect; a connected one's picture, once loaded, loads the friends.
+			root.Find("FacebookFriends/LoadButton").GetComponent<Button>().onClick.AddListener(FacebookManager.Instance.GetProfilePicture);
+			FacebookManager.OnFacebookProfilePictureLoaded += (facebookId, picture) => FacebookManager.Instance.LoadFacebookFriends();
 		});
 
 		Button friendsButton = new GameObject("FriendsButton").AddComponent<Button>();

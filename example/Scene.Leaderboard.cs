@@ -1,7 +1,8 @@
 // The host's part, leaderboards: LeaderboardMenu holds the tabs of the global and the friends
 // board and, under its LeaderboardSwitcher, the two boards: the global one a LeaderboardScrollList,
 // the friends one a LeaderboardEntriesFeed, each in a Scroll Rect with a pull to refresh and the
-// LeaderboardEntry row prefab. Entering the menu loads the global board.
+// LeaderboardEntry row prefab. Entering the menu loads the global board. The menu bar's leaderboard
+// button opens it.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,6 +41,10 @@ public static partial class Scene {
 			menu.OnWillEnter.AddListener(() => scrollList.SetIsActive(true));
 			menu.OnWillEnter.AddListener(() => manager.LoadLeaderboard("all"));
 		});
+
+		Button leaderboardButton = new GameObject("LeaderboardButton").AddComponent<Button>();
+		leaderboardButton.transform.SetParent(UI.menuBar.transform, false);
+		leaderboardButton.onClick.AddListener(() => EventManager.Instance.TriggerRequestMenu("LeaderboardMenu"));
 	}
 
 	/// <summary>A board: a Scroll Rect of 500 high with its Content and its pull to refresh.</summary>

@@ -31,6 +31,10 @@ public class FriendsTests {
 		Click(TestGame.LastPopup().transform.Find("Box/Buttons/" + button));
 	}
 
+	static void FacebookSignIn() {
+		Click(Scene.Menus.transform.Find("HomeScreen/FacebookButton"));
+	}
+
 	static void FacebookUser(string token, string userId) {
 		Environment.SetEnvironmentVariable("FACEBOOK_TOKEN", token);
 		Environment.SetEnvironmentVariable("FACEBOOK_USER_ID", userId);
@@ -107,13 +111,12 @@ public class FriendsTests {
 	[Fact]
 	public void AFacebookSignInOfAKnownAccountSignsInAndACancelledOneChangesNothing() {
 		TestGame.Start();
-		FacebookManager.Instance.FBLogin();
-		TestGame.Settle();
+		FacebookSignIn();
 		Assert.False(LoginController.IsLoggedIn);
 		Assert.Null(TestGame.LastPopup());
 
 		FacebookUser(HugoToken, "100004200000004");
-		FacebookManager.Instance.FBLogin();
+		FacebookSignIn();
 		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer != null));
 		Assert.Equal("Hugo", LoginController.Instance.CurrentPlayer.pseudo);
 		Assert.True(FacebookManager.IsLoggedIn());
@@ -123,8 +126,7 @@ public class FriendsTests {
 	public void AFacebookSignInOfANewAccountAsksAPseudoAndRegisters() {
 		TestGame.Start();
 		FacebookUser("EAATnewPlayerToken42", "100009900000001");
-		FacebookManager.Instance.FBLogin();
-		TestGame.Settle();
+		FacebookSignIn();
 
 		Popup popup = TestGame.LastPopup();
 		Assert.Equal("EnterPseudo", popup.name);
@@ -143,7 +145,7 @@ public class FriendsTests {
 		TestGame.Start();
 		TestGame.SignIn();
 		FacebookUser("EAATcamilleToken77", "100001000000001");
-		FacebookManager.Instance.GetProfilePicture();
+		Click(Scene.Menus.transform.Find("PersonalInformations/FacebookButton"));
 		Assert.Equal("NotConnectedToFacebook", TestGame.LastPopup().name);
 		ClickPopup("ValidationButton");
 		TestGame.Settle();
@@ -157,13 +159,18 @@ public class FriendsTests {
 	}
 
 	[Fact]
-	public void FacebookFriendsAreListedAndInvited() {
+	public void FacebookFriendsAreListedAndInvitedAndAnEmailPlayerIsOfferedFacebook() {
 		TestGame.Start();
-		FacebookUser(HugoToken, "100004200000004");
-		FacebookManager.Instance.FBLogin();
-		TestGame.Settle();
-
+		TestGame.SignIn();
 		Click(Friends("FacebookFriends/LoadButton"));
+		Assert.Equal("NotConnectedToFacebook", TestGame.LastPopup().name);
+		Assert.Empty(Names("FacebookFriends/List"));
+		LoginController.Instance.Logout();
+
+		FacebookUser(HugoToken, "100004200000004");
+		FacebookSignIn();
+		Click(Friends("FacebookFriends/LoadButton"));
+		Assert.True(StandIn.RunUntil(() => Names("FacebookFriends/List").Length > 0));
 		Assert.Equal(new[] { "Julie Martin", "Paul Bernard", "Sarah Petit" }, Names("FacebookFriends/List"));
 		Click(Row("FacebookFriends/List", "Paul Bernard").Find("ButtonAsk"));
 		Assert.Single(FB.Mobile.AppInvites);

@@ -24,7 +24,7 @@ public class LeaderboardTests {
 				elo = i < 10 ? 1500 + i : 1000 + i, accountTypeId = "email", avatarType = "normal", avatarValue = "1" });
 		}
 		TestGame.SignIn();
-		EventManager.Instance.TriggerRequestMenu("LeaderboardMenu");
+		Scene.UI.menuBar.transform.Find("LeaderboardButton").GetComponent<Button>().onClick.Invoke();
 		TestGame.Settle();
 	}
 

@@ -78,7 +78,8 @@ public class LoadingTests {
 		TestGame.Start();
 		TextManager.LoadLanguage("us_US");
 		TestGame.SignIn();
-		EventManager.Instance.TriggerRequestMenu("SelectAvatar");
+		EventManager.Instance.TriggerRequestMenu("PersonalInformations");
+		Scene.Menus.transform.Find("PersonalInformations/ChangeAvatarButton").GetComponent<Button>().onClick.Invoke();
 		StandIn.Frame();
 
 		Assert.Equal("SelectAvatar", Scene.CurrentMenu());

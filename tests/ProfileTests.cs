@@ -19,6 +19,16 @@ public class ProfileTests {
 		parent.Find(path).GetComponent<Button>().onClick.Invoke();
 	}
 
+	/// <summary>Clicks the locked premium avatar of the list that the account screen's avatar
+	/// button opens; returns the premium popup.</summary>
+	static Transform ClickLockedPremiumAvatar() {
+		Click(Scene.Menus.transform, "PersonalInformations/ChangeAvatarButton");
+		StandIn.Frame();
+		AvatarButton premium = Scene.Menus.transform.Find("SelectAvatar/ScrollRect/AvatarsFeed").GetComponentsInChildren<AvatarButton>().First(row => row.Model.id == 7);
+		Click(premium.transform, "AvatarLocked");
+		return PopupCanvas.Instance.transform.Find("PremiumPopup");
+	}
+
 	static void Start(string login = "camille@example.com", string password = "soleil42") {
 		TestGame.Start();
 		TextManager.LoadLanguage("us_US");
@@ -130,9 +140,10 @@ public class ProfileTests {
 	[Fact]
 	public void PremiumPopupIsUnavailableUnpaidThenUnlocksWhenTheStoreSells() {
 		Start();
-		EventsManager.Instance.LaunchPaymentEvent();
+		Click(Scene.UI.menuBar.transform, "ProfileButton");
+		Click(Profile, "PlayerPresentation/UserRankingBox/MyAccountButton");
+		Transform popup = ClickLockedPremiumAvatar();
 		TestGame.Settle();
-		Transform popup = PopupCanvas.Instance.transform.Find("PremiumPopup");
 		Assert.Equal("Currently unavailable", TextOf(popup, "Background/PriceButton/Text"));
 		Assert.False(popup.Find("Background/PriceButton").GetComponent<Button>().interactable);
 		Click(popup, "QuitButton");
@@ -140,8 +151,7 @@ public class ProfileTests {
 
 		StoreManager.SetProductPriceForTest("0,99 €");
 		StoreManager.SetPurchaseSucceedsForTest(true);
-		EventsManager.Instance.LaunchPaymentEvent();
-		popup = PopupCanvas.Instance.transform.Find("PremiumPopup");
+		popup = ClickLockedPremiumAvatar();
 		Assert.Equal("0,99 €", TextOf(popup, "Background/PriceButton/Text"));
 		Click(popup, "Background/PriceButton");
 
