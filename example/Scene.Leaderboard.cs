@@ -15,8 +15,10 @@ public static partial class Scene {
 		Menu("LeaderboardMenu", menu => {
 			Button globalTab = menu.transform.Find("Tabs/GlobalTab").GetComponent<Button>();
 			globalTab.onClick.AddListener(() => manager.LoadLeaderboard("all"));
+			globalTab.gameObject.AddComponent<ButtonPressSound>().isToggle = true;
 			Button friendsTab = menu.transform.Find("Tabs/FriendsTab").GetComponent<Button>();
 			friendsTab.onClick.AddListener(() => manager.LoadLeaderboard("friends"));
+			friendsTab.gameObject.AddComponent<ButtonPressSound>().isToggle = true;
 
 			GameObject boards = Inactive("Boards", menu.transform);
 			boards.AddComponent<Animator>();

@@ -5,6 +5,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 public static partial class Scene {
 
@@ -76,6 +77,13 @@ public static partial class Scene {
 		LeaderboardMenus();
 
 		root.SetActive(true);
+
+		// Each button of the scene plays the click sound; the switches (the board tabs) got theirs.
+		foreach (Button button in root.GetComponentsInChildren<Button>(true)) {
+			if (button.GetComponent<ButtonPressSound>() == null) {
+				button.gameObject.AddComponent<ButtonPressSound>();
+			}
+		}
 	}
 
 	// Each part of the game adds its menus and objects in its own file (Scene.<Part>.cs).

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +29,16 @@ public class NavigationTests {
 		Assert.False(Scene.UI.topBar.activeInHierarchy);
 		Assert.Equal(new[] { "ChallengesScreen", "MyProfileMenu", "ChallengesScreen", "HomeScreen" },
 			GameObject.Find("GAv3").GetComponent<GoogleAnalyticsV3>().loggedScreens);
+	}
+
+	[Fact]
+	public void SceneButtonsAskForTheClickSoundAndTheBoardTabsForTheSwitchSound() {
+		TestGame.Start(load: false);
+		List<string> sounds = new List<string>();
+		EventManager.OnPlaySoundEffect += sounds.Add;
+		Scene.UI.menuBar.transform.Find("LeaderboardButton").GetComponent<Button>().onClick.Invoke();
+		Scene.Menus.transform.Find("LeaderboardMenu/Tabs/FriendsTab").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(new[] { "menu_appui_bouton", "menu_switch" }, sounds);
 	}
 
 	[Fact]

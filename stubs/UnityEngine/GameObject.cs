@@ -102,18 +102,19 @@ namespace UnityEngine {
 			return null;
 		}
 
-		/// <summary>The components of type T on the object and its children, active objects only.</summary>
-		public T[] GetComponentsInChildren<T>() {
+		/// <summary>The components of type T on the object and its children, active objects only
+		/// unless includeInactive.</summary>
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
 			var found = new List<T>();
-			CollectInChildren(this, found);
+			CollectInChildren(this, found, includeInactive);
 			return found.ToArray();
 		}
 
-		static void CollectInChildren<T>(GameObject go, List<T> found) {
-			if (!go.activeInHierarchy) return;
+		static void CollectInChildren<T>(GameObject go, List<T> found, bool includeInactive) {
+			if (!includeInactive && !go.activeInHierarchy) return;
 			foreach (Component c in go.m_Components)
 				if (!c.m_Destroyed && c is T t) found.Add(t);
-			foreach (Transform child in go.m_Transform.m_Children) CollectInChildren(child.gameObject, found);
+			foreach (Transform child in go.m_Transform.m_Children) CollectInChildren(child.gameObject, found, includeInactive);
 		}
 
 		public void SendMessage(string methodName) {
