@@ -1,8 +1,9 @@
 // The host's part, playing a round: the versus menu (theme choice, both players, countdown), and
 // the two prefabs that GamesManager instantiates outside the menus when the countdown ends:
 // GameLogic (music, found-letter notes) and GameCanvas (the word to find, the tried word, the
-// keyboard, the clock, the score, the hint and quit buttons). Prefabs are the engine's
-// (Resources.Load("UI/X")); their content and inspector values are set here.
+// keyboard, the clock, the score, the hint and quit buttons), with the pictures of the letters'
+// and keys' states. Prefabs are the engine's (Resources.Load("UI/X")); their content and
+// inspector values are set here.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,6 +70,14 @@ public static partial class Scene {
 		inputWord.hintButton = gameCanvas.transform.Find("HintButton").gameObject.AddComponent<Button>();
 		inputWord.hintButton.transform.Find("Text").gameObject.AddComponent<Text>();
 		inputWord.highlightDelay = 0.1f;
+		// Each state of a tried letter and of a key has its picture.
+		foreach (GameObject letterPrefab in new[] { triedWord.letterPrefab, keyboard.keyPrefab }) {
+			KemoLetter letter = letterPrefab.GetComponent<KemoLetter>();
+			letter.absentStateBackground = Placeholder(letterPrefab.name + "Absent");
+			letter.misplacedStateBackground = Placeholder(letterPrefab.name + "Misplaced");
+			letter.correctStateBackground = Placeholder(letterPrefab.name + "Correct");
+			letter.keyboardKeyStateBackground = Placeholder(letterPrefab.name + "KeyboardKey");
+		}
 		gameCanvas.transform.Find("QuitButton").gameObject.AddComponent<QuitButton>();
 	}
 }

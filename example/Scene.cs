@@ -61,7 +61,9 @@ public static partial class Scene {
 		UI.backButton = backBar.AddComponent<BackButton>();
 		GameObject logo = new GameObject("Logo");
 		logo.transform.SetParent(UI.topBar.transform, false);
-		logo.AddComponent<ObtebexLogo>();
+		ObtebexLogo obtebexLogo = logo.AddComponent<ObtebexLogo>();
+		obtebexLogo.usualLogo = Placeholder("UsualLogo");
+		obtebexLogo.specialLogo = Placeholder("SpecialLogo");
 
 		Menu("HomeScreen", menu => { menu.hasTopBar = false; menu.hasMenuBar = false; menu.noBackButton = true; });
 		Menu("MainMenuOnline");
@@ -109,6 +111,13 @@ public static partial class Scene {
 		}
 		go.SetActive(true);
 		return menu;
+	}
+
+	/// <summary>A blank placeholder sprite of its own, for a picture the inspector would set.</summary>
+	public static Sprite Placeholder(string name) {
+		Texture2D texture = new Texture2D(64, 64, TextureFormat.ARGB32, false);
+		texture.name = name;
+		return Sprite.Create(texture, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
 	}
 
 	/// <summary>A new inactive GameObject under parent, to be filled before it wakes.</summary>

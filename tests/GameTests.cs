@@ -152,6 +152,18 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void EachLetterStateAndTheLogoShowAPictureOfTheirOwn() {
+		StartGameOfChallenge1();
+		string target = Target().word;
+		Assert.Equal("KemoKeyKeyboardKey", KeyboardKeys()[0].GetComponent<Image>().sprite.name);
+		char absent = KeyboardKeys().Select(k => k.Letter).First(l => !target.Contains(l));
+		Type(target[2] + "" + target[1] + absent + target.Substring(4));
+		Assert.Equal(new[] { "KemoLetterCorrect", "KemoLetterMisplaced", "KemoLetterMisplaced", "KemoLetterAbsent" },
+			Object.FindObjectOfType<KemoWord>().GetComponentsInChildren<KemoLetter>().Take(4).Select(l => l.GetComponent<Image>().sprite.name));
+		Assert.Contains(Scene.UI.topBar.transform.Find("Logo").GetComponent<Image>().sprite.name, new[] { "UsualLogo", "SpecialLogo" });
+	}
+
+	[Fact]
 	public void HintGivesTheNextLetterAndTheKeyboardDropsIt() {
 		StartGameOfChallenge1();
 		string target = Target().word;
