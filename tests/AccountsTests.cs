@@ -88,6 +88,22 @@ public class AccountsTests {
 	}
 
 	[Fact]
+	public void AtExitTheNewPasswordAndTheSignOutAreKeptForTheNextLaunch() {
+		TestGame.Start();
+		OpenAccountScreen();
+		Submit("PersonalInformations/PasswordForm", "ActualPasswordField", "soleil42", "NewPasswordField", "ciel2024", "ConfirmPasswordField", "ciel2024");
+		StandIn.Quit();
+		TestGame.Start(keepPlayerPrefs: true);
+		Assert.Equal("Camille", LoginController.Instance.CurrentPlayer.pseudo);
+
+		Scene.Menus.transform.Find("PersonalInformations/LogoutButton").GetComponent<Button>().onClick.Invoke();
+		StandIn.Quit();
+		TestGame.Start(keepPlayerPrefs: true);
+		Assert.False(LoginController.IsLoggedIn);
+		Assert.Equal("HomeScreen", Scene.CurrentMenu());
+	}
+
+	[Fact]
 	public void PasswordResetIsSentForAKnownAccountOnly() {
 		TestGame.Start();
 		Submit("HomeScreen/PasswordForgottenForm", "EmailField", "nobody@example.com");
@@ -125,6 +141,19 @@ public class AccountsTests {
 		Assert.Equal("camille@new.example", Field("PersonalInformations/InfosForm/email").text);
 		Assert.Equal("", Field("PersonalInformations/EmailForm/NewEmailField").text);
 		Assert.Equal("camille@new.example", TestGame.Server.Store.Player(1).account);
+	}
+
+	[Fact]
+	public void ClosingTheChangedEmailPopupGoesBackOneScreenWhenTheAccountScreenWasSeenTwice() {
+		TestGame.Start();
+		TestGame.SignIn();
+		for (int i = 0; i < 2; i++) {
+			Scene.UI.menuBar.transform.Find("ProfileButton").GetComponent<Button>().onClick.Invoke();
+			Scene.Menus.transform.Find("MyProfileMenu/ScrollRect/VerticalList/PlayerPresentation/UserRankingBox/MyAccountButton").GetComponent<Button>().onClick.Invoke();
+		}
+		Submit("PersonalInformations/EmailForm", "NewEmailField", "camille@new.example", "PasswordField", "soleil42");
+		TestGame.LastPopup().GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("MyProfileMenu", Scene.CurrentMenu());
 	}
 
 	[Fact]
