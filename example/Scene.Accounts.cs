@@ -11,8 +11,8 @@ public static partial class Scene {
 	static Sprite invalidFieldIcon;
 
 	static partial void AccountMenus() {
-		validFieldIcon = ValidationIcon("ValidIcon");
-		invalidFieldIcon = ValidationIcon("InvalidIcon");
+		validFieldIcon = Placeholder("ValidIcon");
+		invalidFieldIcon = Placeholder("InvalidIcon");
 
 		Transform home = Menus.transform.Find("HomeScreen");
 		AccountForm(home, "LoginForm", "LoginWithEmail",
@@ -92,11 +92,5 @@ public static partial class Scene {
 
 	static InputValidation FieldRule(ValidationType type, string param = null) {
 		return new InputValidation { type = type, param = param };
-	}
-
-	static Sprite ValidationIcon(string name) {
-		Texture2D texture = new Texture2D(32, 32, TextureFormat.ARGB32, false);
-		texture.name = name;
-		return Sprite.Create(texture, new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f));
 	}
 }

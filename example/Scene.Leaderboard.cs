@@ -56,17 +56,21 @@ public static partial class Scene {
 		ScrollRect scrollRect = board.AddComponent<ScrollRect>();
 		board.transform.Find("Content").GetComponent<VerticalLayoutGroup>();
 
-		PullToRefreshScrollListener pull = board.AddComponent<PullToRefreshScrollListener>();
-		pull.OnRefresh = new UnityEngine.Events.UnityEvent();
-		pull.OnRefresh.AddListener(manager.LoadEntriesBefore);
-		pull.pullToRefreshContainer = board.transform.Find("PullToRefresh");
-		pull.iconFull = board.transform.Find("PullToRefresh/IconFull").GetComponent<Image>();
-		pull.refreshText = board.transform.Find("PullToRefresh/Text").GetComponent<Text>();
-		pull.threshold = 50f;
-		pull.pullLength = 100f;
-
-		scrollRect.onValueChanged.AddListener(pull.ValueChangedHandler);
+		PullToRefresh(scrollRect, manager.LoadEntriesBefore);
 		scrollRect.onValueChanged.AddListener(manager.OnScrollValueChanged);
 		return board;
+	}
+
+	/// <summary>The pull to refresh of a Scroll Rect, with its hint, calling refresh on release.</summary>
+	static void PullToRefresh(ScrollRect scrollRect, UnityEngine.Events.UnityAction refresh) {
+		PullToRefreshScrollListener pull = scrollRect.gameObject.AddComponent<PullToRefreshScrollListener>();
+		pull.OnRefresh = new UnityEngine.Events.UnityEvent();
+		pull.OnRefresh.AddListener(refresh);
+		pull.pullToRefreshContainer = scrollRect.transform.Find("PullToRefresh");
+		pull.iconFull = scrollRect.transform.Find("PullToRefresh/IconFull").GetComponent<Image>();
+		pull.refreshText = scrollRect.transform.Find("PullToRefresh/Text").GetComponent<Text>();
+		pull.threshold = 50f;
+		pull.pullLength = 100f;
+		scrollRect.onValueChanged.AddListener(pull.ValueChangedHandler);
 	}
 }

@@ -8,16 +8,16 @@ public static partial class Scene {
 
 	static partial void RecapMenus() {
 		WordScoreLine wordLine = RecapPrefab<WordScoreLine>("WordScoreLine");
-		wordLine.foundScoreBackground = RecapSprite("FoundScoreBackground");
-		wordLine.notFoundScoreBackground = RecapSprite("NotFoundScoreBackground");
+		wordLine.foundScoreBackground = Placeholder("FoundScoreBackground");
+		wordLine.notFoundScoreBackground = Placeholder("NotFoundScoreBackground");
 		wordLine.evenColor = new Color32(255, 255, 255, 255);
 		wordLine.oddColor = new Color32(240, 240, 240, 255);
 		TotalScoresLine totalLine = RecapPrefab<TotalScoresLine>("TotalScoresLine");
-		totalLine.wonBackground = RecapSprite("WonScoreBackground");
-		totalLine.lostBackground = RecapSprite("LostScoreBackground");
+		totalLine.wonBackground = Placeholder("WonScoreBackground");
+		totalLine.lostBackground = Placeholder("LostScoreBackground");
 		FinishedChallenge finishedRow = RecapPrefab<FinishedChallenge>("FinishedChallenge");
-		finishedRow.wonIcon = RecapSprite("WonIcon");
-		finishedRow.lostIcon = RecapSprite("LostIcon");
+		finishedRow.wonIcon = Placeholder("WonIcon");
+		finishedRow.lostIcon = Placeholder("LostIcon");
 
 		Menu("NewGameRecapController", menu => {
 			NewGameRecapController recap = menu.gameObject.AddComponent<NewGameRecapController>();
@@ -50,10 +50,10 @@ public static partial class Scene {
 			result.resultIcon = RecapChild<Image>(menu.transform, "ResultIcon");
 			result.topMessage = RecapChild<Text>(menu.transform, "TopMessage");
 			result.bottomMessage = RecapChild<Text>(menu.transform, "BottomMessage");
-			result.wonBackground = RecapSprite("WonBackground");
-			result.wonIcon = RecapSprite("WonIcon");
-			result.lostBackground = RecapSprite("LostBackground");
-			result.lostIcon = RecapSprite("LostIcon");
+			result.wonBackground = Placeholder("WonBackground");
+			result.wonIcon = Placeholder("WonIcon");
+			result.lostBackground = Placeholder("LostBackground");
+			result.lostIcon = Placeholder("LostIcon");
 			RecapChild<Button>(menu.transform, "Continue").onClick.AddListener(() => EventManager.Instance.TriggerRequestMenu("ChallengesScreen"));
 			menu.OnWillEnter.AddListener(result.OnEnter);
 			menu.OnWillExit.AddListener(result.OnExit);
@@ -76,15 +76,7 @@ public static partial class Scene {
 		games.toPlayChallenges = ChallengeList(scrollRect.content, "ToPlayChallenges", RecapPrefab<ToPlayChallenge>("ToPlayChallenge").gameObject);
 		games.waitingChallenges = ChallengeList(scrollRect.content, "WaitingChallenges", RecapPrefab<WaitingChallenge>("WaitingChallenge").gameObject);
 		games.finishedChallenges = ChallengeList(scrollRect.content, "FinishedChallenges", finishedRow.gameObject);
-		PullToRefreshScrollListener pull = scroll.AddComponent<PullToRefreshScrollListener>();
-		pull.OnRefresh = new UnityEngine.Events.UnityEvent();
-		pull.OnRefresh.AddListener(games.LoadChallenges);
-		pull.pullToRefreshContainer = scroll.transform.Find("PullToRefresh");
-		pull.iconFull = scroll.transform.Find("PullToRefresh/IconFull").GetComponent<Image>();
-		pull.refreshText = scroll.transform.Find("PullToRefresh/Text").GetComponent<Text>();
-		pull.threshold = 50f;
-		pull.pullLength = 100f;
-		scrollRect.onValueChanged.AddListener(pull.ValueChangedHandler);
+		PullToRefresh(scrollRect, games.LoadChallenges);
 		scroll.SetActive(true);
 		challenges.OnWillEnter.AddListener(games.LoadChallenges);
 	}
@@ -107,11 +99,5 @@ public static partial class Scene {
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		return go.AddComponent<T>();
-	}
-
-	static Sprite RecapSprite(string name) {
-		Texture2D texture = new Texture2D(64, 64, TextureFormat.ARGB32, false);
-		texture.name = name;
-		return Sprite.Create(texture, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
 	}
 }
