@@ -108,4 +108,22 @@ public class RecapTests {
 		Assert.Equal("1", Text(Menu("NewGameRecapController"), "ChallengeScoreLine/OpponentTextNew"));
 		Assert.Equal(1, GamesManager.CurrentGameParams.challenge.id);
 	}
+
+	[Fact]
+	public void PullingToRefreshMovesARowTheOpponentHasJustAnswered() {
+		TestGame.Start();
+		TestGame.SignIn();
+		TestGame.ChallengeRow<WaitingChallenge>("WaitingChallenges", 3);
+		GameServer.Store store = TestGame.Server.Store;
+		// Nathan answers round 1 of challenge 3, then opens round 2.
+		foreach (int themeId in new[] { 2, 3 }) {
+			store.PostGame(store.challenges.First(c => c.id == 3), store.Player(6), new GameServer.GameRec { userId = 6, themeId = themeId }, 0, 0);
+		}
+		Menu("ChallengesScreen/ScrollRect").GetComponent<PullToRefreshScrollListener>().OnRefresh.Invoke();
+		TestGame.Settle();
+
+		Transform lists = Menu("ChallengesScreen/ScrollRect/Content");
+		Assert.Empty(lists.Find("WaitingChallenges").GetComponentsInChildren<WaitingChallenge>());
+		Assert.Contains(lists.Find("ToPlayChallenges").GetComponentsInChildren<ToPlayChallenge>(), row => row.Model.id == 3);
+	}
 }
