@@ -100,7 +100,11 @@ public class GamesManager : MonoBehaviour {
 			challenge = challenge,
 			opponent = challenge.opponent,
 			theme = (isFinished || IsPlayersSecondGame(lastRound)) ? lastRound.GetTheme() : null,
-			scores = new RoundScores()
+			scores = new RoundScores {
+				wordsFound = new List<Word>(),
+				wordsScores = new List<int>(),
+				wordsTries = new List<int>()
+			}
 		};
 		SetCurrentParams(gameParams);
 

@@ -12,13 +12,6 @@ public class GameTests {
 		TestGame.Settle();
 	}
 
-	/// <summary>Clicks a suggested player's row of FriendsMenu: a challenge against them.</summary>
-	static void ChallengeSuggested(string pseudo) {
-		Transform suggestions = Scene.Menus.transform.Find("FriendsMenu/Suggestions/List");
-		suggestions.Cast<Transform>().First(row => row.Find("FriendName").GetComponent<Text>().text == pseudo).GetComponent<Button>().onClick.Invoke();
-		TestGame.Settle();
-	}
-
 	static Transform Versus(string path) {
 		return Scene.Menus.transform.Find("VersusMenu/" + path);
 	}
@@ -75,7 +68,7 @@ public class GameTests {
 	public void SuggestedPlayerIsChallengedAndTheSameRoundOffersTheSameThemes() {
 		TestGame.Start();
 		TestGame.SignIn();
-		ChallengeSuggested("Léa");
+		TestGame.ChallengeSuggested("Léa");
 		GameServer.ChallengeRec challenge = TestGame.Server.Store.challenges.Single(c => c.userId == 1 && c.opponentId == 5);
 		Assert.Equal("VersusMenu", Scene.CurrentMenu());
 		string[] offered = OfferedThemes().Select(t => t.Theme.name).ToArray();
@@ -99,7 +92,7 @@ public class GameTests {
 	public void GameOutOfTurnIsRefusedWithAPopup() {
 		TestGame.Start();
 		TestGame.SignIn();
-		ChallengeSuggested("Léa");
+		TestGame.ChallengeSuggested("Léa");
 		GameServer.Store store = TestGame.Server.Store;
 		GameServer.ChallengeRec challenge = store.challenges.Single(c => c.userId == 1 && c.opponentId == 5);
 		ToPlayChallenge row = TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", challenge.id);
@@ -159,7 +152,7 @@ public class GameTests {
 	public void AChallengeIsPlayedThroughTheListsUntilItsResult() {
 		TestGame.Start();
 		TestGame.SignIn();
-		ChallengeSuggested("Nathan");
+		TestGame.ChallengeSuggested("Nathan");
 		int id = TestGame.Server.Store.challenges.Last().id;
 		Assert.NotNull(TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", id));
 		PlayRow(id, true);

@@ -54,6 +54,10 @@ public class RecapTests {
 	public void SummaryListsTheRoundsAndOpensTheRecapOfOne() {
 		TestGame.Start();
 		TestGame.SignIn();
+		// A challenge opened from a row and left before playing.
+		TestGame.ChallengeSuggested("Léa");
+		Assert.Equal("VersusMenu", Scene.CurrentMenu());
+		Scene.UI.backButton.transform.Find("HomeButton").GetComponent<Button>().onClick.Invoke();
 		// Listed once to finish, challenge 2 is then among the finished ones.
 		TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", 2);
 		FinishedChallenge finished = TestGame.ChallengeRow<FinishedChallenge>("FinishedChallenges", 2);

@@ -64,6 +64,13 @@ public static class TestGame {
 		return System.Linq.Enumerable.Single(rows.GetComponentsInChildren<T>(), row => row.Model.id == id);
 	}
 
+	/// <summary>Clicks a suggested player's row of FriendsMenu: a challenge against them.</summary>
+	public static void ChallengeSuggested(string pseudo) {
+		Transform suggestions = Scene.Menus.transform.Find("FriendsMenu/Suggestions/List");
+		System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<Transform>(suggestions), row => row.Find("FriendName").GetComponent<UnityEngine.UI.Text>().text == pseudo).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Settle();
+	}
+
 	/// <summary>The popup shown last, or null.</summary>
 	public static Popup LastPopup() {
 		Popup[] popups = PopupCanvas.Instance.GetComponentsInChildren<Popup>();
