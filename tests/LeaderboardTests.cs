@@ -41,7 +41,7 @@ public class LeaderboardTests {
 	public void PullingToRefreshAddsThePlayersRankedAbove() {
 		OpenLeaderboards();
 
-		Boards.Find("GlobalBoard").GetComponent<PullToRefreshScrollListener>().OnRefresh.Invoke();
+		TestGame.PullToRefresh(Boards.Find("GlobalBoard"));
 		TestGame.Settle();
 
 		Assert.Contains("Joueur3", Rows("GlobalBoard"));

@@ -123,7 +123,7 @@ public class RecapTests {
 		foreach (int themeId in new[] { 2, 3 }) {
 			store.PostGame(store.challenges.First(c => c.id == 3), store.Player(6), new GameServer.GameRec { userId = 6, themeId = themeId }, 0, 0);
 		}
-		Menu("ChallengesScreen/ScrollRect").GetComponent<PullToRefreshScrollListener>().OnRefresh.Invoke();
+		TestGame.PullToRefresh(Menu("ChallengesScreen/ScrollRect"));
 		TestGame.Settle();
 
 		Transform lists = Menu("ChallengesScreen/ScrollRect/Content");

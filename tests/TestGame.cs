@@ -71,6 +71,17 @@ public static class TestGame {
 		Settle();
 	}
 
+	/// <summary>Pulls a Scroll Rect's content below its top past the listener's threshold and
+	/// pullLength with a finger, as the engine reports it, then releases it for a frame.</summary>
+	public static void PullToRefresh(Transform scrollRect) {
+		StandIn.TouchCount = 1;
+		UnityEngine.UI.ScrollRect scroll = scrollRect.GetComponent<UnityEngine.UI.ScrollRect>();
+		scroll.content.anchoredPosition = new Vector2(0f, -200f);
+		scroll.onValueChanged.Invoke(new Vector2(0f, 1f));
+		StandIn.TouchCount = 0;
+		StandIn.Frame();
+	}
+
 	/// <summary>The popup shown last, or null.</summary>
 	public static Popup LastPopup() {
 		Popup[] popups = PopupCanvas.Instance.GetComponentsInChildren<Popup>();

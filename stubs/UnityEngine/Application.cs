@@ -94,9 +94,9 @@ namespace UnityEngine {
 		public Vector2 deltaPosition { get; internal set; }
 	}
 
-	/// <summary>No touch screen and no mouse button down.</summary>
+	/// <summary>The fingers the host puts on the screen (StandIn.TouchCount); no mouse button down.</summary>
 	public sealed class Input {
-		public static int touchCount { get { return 0; } }
+		public static int touchCount { get { return StandIn.TouchCount; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static bool GetMouseButton(int button) { return false; }
 	}

@@ -40,6 +40,9 @@ namespace UnityEngine {
 
 		internal static int FrameCount { get; private set; }
 
+		/// <summary>The fingers on the touch screen (Input.touchCount): 0 until the host sets it.</summary>
+		public static int TouchCount;
+
 		/// <summary>
 		/// One frame: game time advances by dt (scaled by Time.timeScale); Start for the scripts that
 		/// have not started, Update, the coroutines whose wait is over, OnGUI, then the destroys asked for.
@@ -88,7 +91,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Destroys every object now (for tests) and clears the engine's state: time 0, time
-		/// scale 1, PlayerPrefs reloaded from their file, no level asked for.</summary>
+		/// scale 1, PlayerPrefs reloaded from their file, no level asked for, no finger on the screen.</summary>
 		public static void Reset() {
 			foreach (GameObject go in objects.ToArray())
 				if (go.m_Transform.m_Parent == null) DestroyNow(go);
@@ -101,6 +104,7 @@ namespace UnityEngine {
 			FrameCount = 0;
 			PlayerPrefs.Reload();
 			LoadedLevel = null;
+			TouchCount = 0;
 		}
 
 		static bool Runs(MonoBehaviour mb) {
