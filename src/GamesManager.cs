@@ -100,11 +100,7 @@ public class GamesManager : MonoBehaviour {
 			challenge = challenge,
 			opponent = challenge.opponent,
 			theme = (isFinished || IsPlayersSecondGame(lastRound)) ? lastRound.GetTheme() : null,
-			scores = new RoundScores {
-				wordsFound = new List<Word>(),
-				wordsScores = new List<int>(),
-				wordsTries = new List<int>()
-			}
+			scores = NewScores()
 		};
 		SetCurrentParams(gameParams);
 
@@ -192,6 +188,17 @@ public class GamesManager : MonoBehaviour {
 		instance.LaunchGame();
 	}
 
+	/// <summary>
+	/// Scores of a game not played yet: no word found.
+	/// </summary>
+	static RoundScores NewScores() {
+		return new RoundScores {
+			wordsFound = new List<Word>(),
+			wordsScores = new List<int>(),
+			wordsTries = new List<int>()
+		};
+	}
+
 	void LaunchGame() {
 		Round round = (currentGameParams.challenge != null) ? currentGameParams.challenge.GetLastRound() : null;
 		int seed = (round != null) ? round.id : Random.Range(0, 100000);
@@ -204,11 +211,7 @@ public class GamesManager : MonoBehaviour {
 			words[j] = word;
 		}
 
-		currentGameParams.scores = new RoundScores {
-			wordsFound = new List<Word>(),
-			wordsScores = new List<int>(),
-			wordsTries = new List<int>()
-		};
+		currentGameParams.scores = NewScores();
 		wordsTimes = new List<float>();
 		nextWordIndex = 0;
 		timeLeft = gameDuration;
