@@ -82,6 +82,12 @@ public static class TestGame {
 		StandIn.Frame();
 	}
 
+	/// <summary>Whether a static event of type still holds a handler of target.</summary>
+	public static bool Listens(Type type, string staticEvent, object target) {
+		Delegate handlers = (Delegate)type.GetField(staticEvent, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+		return handlers != null && Array.Exists(handlers.GetInvocationList(), handler => ReferenceEquals(handler.Target, target));
+	}
+
 	/// <summary>The popup shown last, or null.</summary>
 	public static Popup LastPopup() {
 		Popup[] popups = PopupCanvas.Instance.GetComponentsInChildren<Popup>();
