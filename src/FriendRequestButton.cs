@@ -42,7 +42,7 @@ public class FriendRequestButton : GenericDisplay<Friendship>
 	void HandleOnFacebookFriendProfilePictureLoaded (string facebookId, Texture2D avatarTexture)
 	{
 		// The picture is applied only when its id equals this friend's avatarValue.
-		if (string.Compare(facebookId, Model.friend.avatarValue) == 0)
+		if (Model != null && string.Compare(facebookId, Model.friend.avatarValue) == 0)
 		{
 			Sprite sprite = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0, 0), 100);
 			friendAvatar.sprite = sprite;	

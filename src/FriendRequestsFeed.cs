@@ -14,6 +14,11 @@ public class FriendRequestsFeed : VerticalListFeed<Friendship>
 		SetFriendRequests(FriendsManager.Instance.Friendslist);
 	}
 
+	void OnDestroy ()
+	{
+		FriendsManager.OnFriendshipsLoaded -= SetFriendRequests;
+	}
+
 	void SetFriendRequests(Dictionary<string, List<Friendship>> allFriendRequests)
 	{
 		// Only the "received" list is shown. If that key is absent, the current rows stay as they

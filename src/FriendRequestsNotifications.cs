@@ -19,6 +19,11 @@ public class FriendRequestsNotifications : MonoBehaviour
 		UpdateNotificationsText ();
 		FriendsManager.OnFriendsRequestsNotifications += UpdateNotificationsText;
 	}
+
+	void OnDestroy ()
+	{
+		FriendsManager.OnFriendsRequestsNotifications -= UpdateNotificationsText;
+	}
 	
 	// Update is called once per frame
 	void Update ()

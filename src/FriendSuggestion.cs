@@ -37,7 +37,7 @@ public class FriendSuggestion : GenericDisplay<Player>
 	void HandleOnFacebookFriendProfilePictureLoaded (string facebookId, Texture2D avatarTexture)
 	{
 		// The picture is applied only when its id equals this player's avatarValue.
-		if (string.Compare(facebookId, Model.avatarValue) == 0)
+		if (Model != null && string.Compare(facebookId, Model.avatarValue) == 0)
 		{
 			Sprite sprite = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0, 0), 100);
 			avatar.sprite = sprite;	

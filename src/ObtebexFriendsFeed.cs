@@ -19,6 +19,11 @@ public class ObtebexFriendsFeed : MonoBehaviour
 		FriendsManager.OnFriendshipsLoaded += HandleOnFriendshipsLoaded;
 	}
 
+	void OnDestroy ()
+	{
+		FriendsManager.OnFriendshipsLoaded -= HandleOnFriendshipsLoaded;
+	}
+
 	void HandleOnFriendshipsLoaded (Dictionary<string, List<Friendship>> friendslist)
 	{
 		// A new list is built on every load. When both lists are empty, the displayed list is

@@ -9,6 +9,10 @@ public class PlayersFeed : VerticalListFeed<Player> {
 		FriendsManager.OnFriendsSuggestionsLoaded += HandleOnFriendsSuggestionsLoaded;
 	}
 
+	void OnDestroy() {
+		FriendsManager.OnFriendsSuggestionsLoaded -= HandleOnFriendsSuggestionsLoaded;
+	}
+
 	/// <summary>
 	/// Each load replaces the whole list; there is no scope filter here.
 	/// </summary>

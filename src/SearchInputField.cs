@@ -70,8 +70,11 @@ public class SearchInputField : MonoBehaviour {
 
 	void OnValueChange() {
 		
-		// Results are cleared on every change. A new search is only scheduled from three
-		// characters.
+		// Results are cleared on every change, which also stops the search still waiting for its
+		// delay. A new search is only scheduled from three characters.
+		if (aTimer != null) {
+			aTimer.Stop();
+		}
 		if (this.searchString.Length >= 3) {
 			this.LaunchTimer();
 			if (OnSearchClear != null){
@@ -79,6 +82,7 @@ public class SearchInputField : MonoBehaviour {
 			}
 		}
 		else  {
+			startSearch = false;
 			if (OnSearchClear != null){
 				OnSearchClear();
 			}
@@ -120,7 +124,7 @@ public class SearchInputField : MonoBehaviour {
 
 			Debug.Log("SeachPlayers : " + playerPseudo);
 			RemoteRequest request = RemoteRequest.GetNewRequest("SearchPlayers");
-			request.SetRequest(new APIRequest { url = "/user/" + playerPseudo + "/search", successCallback = this.OnSearchPlayersRequestReceived, failureCallback = this.OnSearchPlayersRequestFailure }, false);
+			request.SetRequest(new APIRequest { url = "/user/" + Uri.EscapeDataString(playerPseudo) + "/search", successCallback = this.OnSearchPlayersRequestReceived, failureCallback = this.OnSearchPlayersRequestFailure }, false);
 			request.SetAuthorization(LoginController.Auth);
 			request.SendRequest();
 		}
@@ -136,9 +140,10 @@ public class SearchInputField : MonoBehaviour {
 
 		JSONNode searchPlayersAllData = JSON.Parse(response.body);
 
-		// An unparsable body shows "no results" instead of raising the loaded event.
+		// An unparsable body shows "no results" instead of raising the loaded event; an empty list
+		// shows it too.
 		if (searchPlayersAllData != null) {
-			noResults.gameObject.SetActive(false);
+			noResults.gameObject.SetActive(searchPlayersAllData["data"].Count == 0);
 			Debug.Log("data : " +  searchPlayersAllData["data"]);
 			JSONArray searchPlayersArray = (searchPlayersAllData["data"]).AsArray;
 			this.searchPlayersList = new List<Player>();

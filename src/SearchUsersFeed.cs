@@ -12,6 +12,11 @@ public class SearchUsersFeed : VerticalListFeed<Player>{
 		SearchInputField.OnSearchClear += this.ClearSearchUsers;
 	}
 
+	void OnDestroy(){
+		SearchInputField.OnSearchPlayersLoaded -= this.SetSearchUsers;
+		SearchInputField.OnSearchClear -= this.ClearSearchUsers;
+	}
+
 	private void SetSearchUsers(List<Player> allSearchUsers) {
 
 		Debug.Log("SetSearchUsers FEED");

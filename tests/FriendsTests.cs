@@ -82,6 +82,22 @@ public class FriendsTests {
 		Assert.Equal("1", badge.text);
 		Assert.Equal(new[] { "Hugo", "Lucas", "Emma" }, Names("Friends/List"));
 		Assert.Equal(new[] { "Léa", "Nathan" }, Names("Suggestions/List"));
+
+		// A scene unload destroys the menu and the badge: the static events let go of them.
+		object notifications = badge.GetComponent<FriendRequestsNotifications>();
+		object requests = Friends("FriendRequests/List").GetComponent<FriendRequestsFeed>();
+		object friends = Friends("Friends/List").GetComponent<ObtebexFriendsFeed>();
+		object suggestions = Friends("Suggestions/List").GetComponent<PlayersFeed>();
+		object results = Friends("Search/Results").GetComponent<SearchUsersFeed>();
+		UnityEngine.Object.Destroy(Scene.Menus.transform.Find("FriendsMenu").gameObject);
+		UnityEngine.Object.Destroy(badge.gameObject);
+		StandIn.Frame();
+		Assert.False(TestGame.Listens(typeof(FriendsManager), "OnFriendsRequestsNotifications", notifications));
+		Assert.False(TestGame.Listens(typeof(FriendsManager), "OnFriendshipsLoaded", requests));
+		Assert.False(TestGame.Listens(typeof(FriendsManager), "OnFriendshipsLoaded", friends));
+		Assert.False(TestGame.Listens(typeof(FriendsManager), "OnFriendsSuggestionsLoaded", suggestions));
+		Assert.False(TestGame.Listens(typeof(SearchInputField), "OnSearchPlayersLoaded", results));
+		Assert.False(TestGame.Listens(typeof(SearchInputField), "OnSearchClear", results));
 	}
 
 	[Fact]
