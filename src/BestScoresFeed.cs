@@ -11,6 +11,10 @@ public class BestScoresFeed : VerticalListFeed<BestScore> {
         StatsManager.OnPlayerUpdated += HandleOnPlayerUpdated1;
 	}
 
+	void OnDestroy () {
+		StatsManager.OnPlayerUpdated -= HandleOnPlayerUpdated1;
+	}
+
     void HandleOnPlayerUpdated1(Statistics statistics)
     {
 

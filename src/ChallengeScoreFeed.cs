@@ -11,6 +11,10 @@ public class ChallengeScoreFeed : VerticalListFeed<Round> {
         ChallengeSummary.OnLoadRoundScore += HandleOnLoadRoundScore;
 	}
 
+	void OnDestroy () {
+		ChallengeSummary.OnLoadRoundScore -= HandleOnLoadRoundScore;
+	}
+
     void HandleOnLoadRoundScore(List<Round> rounds)
     {
         SetModels(rounds);

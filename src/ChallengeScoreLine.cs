@@ -65,7 +65,8 @@ public class ChallengeScoreLine : MonoBehaviour {
 
         // A secondGameId of -1 means the last round has no second game yet. When it has one, the
         // last round is used if the current player played that second game or the challenge is
-        // finished or reviewed. Otherwise the round before it is used.
+        // finished or reviewed. Otherwise the round before it is used,
+        // if any: in the first round 0 - 0 stays.
         if (c != null){
 
             Debug.LogError("Score de la manche précédente : " + c.userScore.ToString() + " - " + c.opponentScore.ToString());
@@ -81,7 +82,7 @@ public class ChallengeScoreLine : MonoBehaviour {
                 {
                     SetScoreWithRound(c, c.GetLastRound());
                 }
-                else
+                else if (c.GetPrecedentRound() != null)
                 {
                     SetScoreWithRound(c, c.GetPrecedentRound());
                 }
@@ -178,7 +179,7 @@ public class ChallengeScoreLine : MonoBehaviour {
                 {
                     UpdateScore(challenge.GetLastRound());
                 }
-                else
+                else if (challenge.GetPrecedentRound() != null)
                 {
                     UpdateScore(challenge.GetPrecedentRound());
                 }

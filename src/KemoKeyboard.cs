@@ -83,6 +83,11 @@ public class KemoKeyboard : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		InputWord.OnLetterRevealed -= HandleOnLetterRevealed;
+	}
+
 	/// <summary>
 	/// If no key shows c, GetFirstKeyForLetter returns null and RemoveKey matches nothing.
 	/// </summary>

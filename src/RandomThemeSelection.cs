@@ -45,7 +45,7 @@ public class RandomThemeSelection : MonoBehaviour {
 		}
 	}
 	
-	void OnDestroy () {
+	void OnDisable () {
 		ThemesManager.OnThemesManagerReady -= CreateDisplayObjects;
 		ToSelectTheme.OnThemeSelected -= HandleOnThemeSelected;
 	}

@@ -19,6 +19,10 @@ public class StatBox : MonoBehaviour {
 	
 	}
 
+	void OnDestroy () {
+		StatsManager.OnLoadPlayerInfos -= HandleOnLoadPlayerInfos;
+	}
+
 	void HandleOnLoadPlayerInfos () {
 		GetData ();
 	}

@@ -10,6 +10,10 @@ public class ThemeSelectAnimation : MonoBehaviour {
 		ToSelectTheme.OnThemeSelected += HandleOnThemeSelected;
 	}
 
+	void OnDestroy () {
+		ToSelectTheme.OnThemeSelected -= HandleOnThemeSelected;
+	}
+
 	void HandleOnThemeSelected (Obtebex.DataStructs.Theme theme) {
 		// The Animator is only ever enabled here, so any later selection changes nothing.
 		anim.enabled = true;

@@ -86,6 +86,12 @@ public class GameTests {
 		Assert.Same(themes[1].Theme, GamesManager.CurrentGameParams.theme);
 		Assert.True(Versus("GameInfos").gameObject.activeInHierarchy);
 		Assert.Equal("Léa", Versus("GameInfos/PlayersLine/Names/OpponentName").GetComponent<Text>().text);
+
+		// Unloaded with its scene, the theme choice's animation no longer listens.
+		ThemeSelectAnimation animation = Versus("ThemeSelect").GetComponent<ThemeSelectAnimation>();
+		Object.Destroy(Versus("ThemeSelect").gameObject);
+		StandIn.Frame();
+		Assert.False(TestGame.Listens(typeof(ToSelectTheme), "OnThemeSelected", animation));
 	}
 
 	[Fact]
@@ -234,9 +240,12 @@ public class GameTests {
 		Type(target.word.Substring(2));
 		StandIn.RunUntil(() => GamesManager.CurrentGameParams.scores.wordsFound.Count == 1);
 
+		KemoKeyboard keyboard = Object.FindObjectOfType<KemoKeyboard>();
 		StandIn.Frame(GamesManager.Instance.gameDuration);
 		TestGame.Settle();
 		Assert.Null(GameObject.Find("GameCanvas"));
+		// The game's keyboard went with it: a hint of a later game no longer reaches it.
+		Assert.False(TestGame.Listens(typeof(InputWord), "OnLetterRevealed", keyboard));
 		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
 		Assert.Equal(LayerMask.NameToLayer("UI"), Scene.UI.gameObject.layer);
 

@@ -67,6 +67,14 @@ public class ProfileTests {
 		Assert.Equal("Emma", TextOf(opponent, "OpponentName"));
 		Assert.Equal("1", TextOf(opponent, "UserScoreBackground/UserText"));
 		Assert.Equal("0", TextOf(opponent, "OpponentScoreBackground/OpponentText"));
+
+		// Unloaded with its scene, the profile's best scores and boxes no longer listen.
+		BestScoresFeed bestScores = view.GetComponentInChildren<BestScoresFeed>();
+		StatBox box = view.GetComponentInChildren<StatBox>();
+		Object.Destroy(Scene.Menus.transform.Find("MyProfileMenu").gameObject);
+		StandIn.Frame();
+		Assert.False(TestGame.Listens(typeof(StatsManager), "OnPlayerUpdated", bestScores));
+		Assert.False(TestGame.Listens(typeof(StatsManager), "OnLoadPlayerInfos", box));
 	}
 
 	[Fact]

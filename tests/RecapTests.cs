@@ -83,6 +83,17 @@ public class RecapTests {
 		Assert.Equal(new[] { "110 pts", "120 pts", "110 pts" }, RecapColumn("UserScore/UserScoreImage"));
 		Assert.Equal(new[] { "100 pts", "90 pts", "110 pts" }, RecapColumn("OpponentScore/OpponentScoreImage"));
 		Assert.Equal("340 pts", Text(recap.GetComponentInChildren<TotalScoresLine>(), "UserScore"));
+
+		// A game's recap entered later shows its lines again.
+		TestGame.ChallengeRow<ToPlayChallenge>("ToPlayChallenges", 1).transform.Find("ChallengeButton").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("NewGameRecapController", Scene.CurrentMenu());
+		Assert.NotEmpty(RecapColumn("UserScore/UserScoreImage"));
+
+		// Unloaded with its scene, the summary's rounds no longer listen.
+		ChallengeScoreFeed feed = Menu("ChallengeSummary").GetComponentInChildren<ChallengeScoreFeed>();
+		Object.Destroy(Menu("ChallengeSummary").gameObject);
+		StandIn.Frame();
+		Assert.False(TestGame.Listens(typeof(ChallengeSummary), "OnLoadRoundScore", feed));
 	}
 
 	[Fact]
