@@ -53,9 +53,11 @@ public class LeaderboardScrollList : ScrollList<Player> {
 			// 1 is the top. Example: index 25 of 100 entries gives 0.75, a quarter of the way
 			// down.
 			float newPos = 1f - ((float)currIndex / (float)totalEntries);
-			// Only the lower bound is clamped.
+			// Kept between 0 and 1.
 			if (newPos < 0f)
 				newPos = 0f;
+			if (newPos > 1f)
+				newPos = 1f;
 
 			scrollRect.verticalNormalizedPosition = newPos;
 
@@ -69,5 +71,6 @@ public class LeaderboardScrollList : ScrollList<Player> {
 		LeaderboardManager.OnLeaderboardLoaded -= HandleOnLeaderboardLoaded;
 		LeaderboardManager.OnAddEntriesAfter -= HandleOnAddEntriesAfter;
 		LeaderboardManager.OnAddEntriesBefore -= HandleOnAddEntriesBefore;
+		base.OnDestroy();
 	}
 }

@@ -18,11 +18,14 @@ public class LoadingOverlay : MonoBehaviour {
 	}
 
 	private void Awake() {
-		// The first instance becomes the singleton and survives scene loads; later instances still
-		// subscribe below.
+		// The first instance becomes the singleton and survives scene loads; later instances are
+		// destroyed.
 		if (instance == null) {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
+		} else {
+			Destroy(gameObject);
+			return;
 		}
 
 		showTimeout = showDelay;

@@ -63,4 +63,9 @@ public class ObtebexLogo : MonoBehaviour {
 			logo.sprite = usualLogo;
 		}
 	}
+
+	private void OnDestroy() {
+		Languages.OnLocaleChanged -= HandleOnLocaleChanged;
+		BackButton.OnActiveStateChange -= HandleOnActiveStateChange;
+	}
 }

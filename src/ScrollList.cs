@@ -22,7 +22,7 @@ public class ScrollList<T> : MonoBehaviour {
 
 	protected GameObject emptyDisplay;
 	protected float deltaY;
-	protected List<T> models;
+	protected List<T> models = new List<T>();
 	private RectTransform contentRect;
 	private RectTransform displayRect;
 	protected ScrollRect scrollRect;
@@ -44,7 +44,8 @@ public class ScrollList<T> : MonoBehaviour {
 		scrollRect = GetComponent<ScrollRect>();
 		displayRect = transform as RectTransform;
 		contentRect = transform.FindChild ("Content").transform as RectTransform;
-		// Spare views are parked under this holder, which survives scene loads.
+		// Spare views are parked under this holder, kept across scene loads until the list is
+		// destroyed.
 		viewsHolder = new GameObject("ViewsHolder_" + transform.name);
 		DontDestroyOnLoad(viewsHolder);
 
@@ -63,6 +64,10 @@ public class ScrollList<T> : MonoBehaviour {
 	private void OnEnbale() {
 		models = new List<T>();
 		UpdateScrollList();
+	}
+
+	protected void OnDestroy() {
+		Destroy(viewsHolder);
 	}
 
 	private void PreloadViews() {
@@ -139,7 +144,7 @@ public class ScrollList<T> : MonoBehaviour {
 	/// </summary>
 	protected void UpdateScrollList() {
 		// An empty model list gives a content height of 0, and deltaY then divides by it.
-		contentHeight = elHeight * models.Count + models.Count*verticalMarginBetweenElements;
+		contentHeight = elHeight * models.Count;
 		contentRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentHeight);
 		// One row as a fraction of the content height. UpdateScrollPos redraws only after the
 		// scroll has moved at least this much.
@@ -167,7 +172,7 @@ public class ScrollList<T> : MonoBehaviour {
 	/// <returns>The positions.</returns>
 	/// <param name="index">Index.</param>
 	private float GetObjectY(int index) {
-		float pos = (index * elHeight) + (index*verticalMarginBetweenElements);
+		float pos = index * elHeight;
 		return pos;
 	}
 
@@ -178,7 +183,7 @@ public class ScrollList<T> : MonoBehaviour {
 	/// <param name="y">Y position.</param>
 	private int GetObjectIndex(float y) {
 		// Inverse of GetObjectY, using the same pitch.
-		int index = (int)(y / (elHeight + verticalMarginBetweenElements));
+		int index = (int)(y / elHeight);
 		return index;
 	}
 

@@ -23,6 +23,7 @@ public class VerticalListFeed<T> : MonoBehaviour where T : class
 
     protected void SetModels(List<T> models)
     {
+        this.models = new List<T>(models);
         displays = CreateDisplays(models);
         UpdateList();
     }

@@ -210,6 +210,13 @@ public class GameTests {
 		Assert.Equal(new[] { "KemoLetterCorrect", "KemoLetterMisplaced", "KemoLetterMisplaced", "KemoLetterAbsent" },
 			Object.FindObjectOfType<KemoWord>().GetComponentsInChildren<KemoLetter>().Take(4).Select(l => l.GetComponent<Image>().sprite.name));
 		Assert.Contains(Scene.UI.topBar.transform.Find("Logo").GetComponent<Image>().sprite.name, new[] { "UsualLogo", "SpecialLogo" });
+
+		// The logo, destroyed with its scene, no longer listens to the locale or the back button.
+		ObtebexLogo logo = Scene.UI.topBar.transform.Find("Logo").GetComponent<ObtebexLogo>();
+		Object.Destroy(logo.gameObject);
+		StandIn.Frame();
+		Assert.False(TestGame.Listens(typeof(Languages), "OnLocaleChanged", logo));
+		Assert.False(TestGame.Listens(typeof(BackButton), "OnActiveStateChange", logo));
 	}
 
 	[Fact]

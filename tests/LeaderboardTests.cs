@@ -35,6 +35,27 @@ public class LeaderboardTests {
 		Assert.Equal("LeaderboardMenu", Scene.CurrentMenu());
 		Assert.Equal(0.5f, Boards.Find("GlobalBoard").GetComponent<ScrollRect>().verticalNormalizedPosition);
 		Assert.Equal(new[] { "Camille", "Emma", "Hugo", "Joueur0", "Lucas", "Léa" }, Rows("GlobalBoard").OrderBy(p => p, System.StringComparer.Ordinal));
+
+		// Ten more players climb above her: her rank of the sign-in is no longer among the loaded ones.
+		for (int i = 20; i < 30; i++) {
+			TestGame.Server.Store.players.Add(new GameServer.PlayerRec { id = 7 + i, pseudo = "Joueur" + i,
+				elo = 1600 + i, accountTypeId = "email", avatarType = "normal", avatarValue = "1" });
+		}
+		Scene.Menus.transform.Find("LeaderboardMenu/Tabs/GlobalTab").GetComponent<Button>().onClick.Invoke();
+		TestGame.Settle();
+		// The board is shown from its top: its first six rows.
+		Assert.Equal(1f, Boards.Find("GlobalBoard").GetComponent<ScrollRect>().verticalNormalizedPosition);
+		Assert.Equal(new[] { "Camille", "Joueur0", "Joueur1", "Joueur2", "Lucas", "Léa" }, Rows("GlobalBoard").OrderBy(p => p, System.StringComparer.Ordinal));
+	}
+
+	[Fact]
+	public void EntriesPutBeforeTheBoardsFirstLoadAreListed() {
+		TestGame.Start();
+		TestGame.SignIn();
+		Scene.UI.menuBar.transform.Find("LeaderboardButton").GetComponent<Button>().onClick.Invoke();
+		// Before the board's load is answered, entries come to go above its rows.
+		Boards.Find("GlobalBoard").GetComponent<LeaderboardScrollList>().AddModelsBefore(new System.Collections.Generic.List<Obtebex.DataStructs.Player> { LoginController.Instance.CurrentPlayer });
+		Assert.Equal(new[] { "Camille" }, Rows("GlobalBoard"));
 	}
 
 	[Fact]

@@ -53,6 +53,20 @@ public class LoadingTests {
 	}
 
 	[Fact]
+	public void TheLoadingOverlayOfASceneLoadedAgainIsDestroyedAndTheFirstOneStays() {
+		TestGame.Start(load: false);
+		LoadingOverlay first = LoadingOverlay.Instance;
+		LoadingOverlay again = Object.Instantiate(first.gameObject).GetComponent<LoadingOverlay>();
+		StandIn.Frame();
+
+		Assert.True(again == null);
+		Assert.False(TestGame.Listens(typeof(Obtebex.Remote.RemoteRequest), "OnRequestStarted", again));
+		Assert.False(TestGame.Listens(typeof(EventManager), "OnLoadingOverlayRequested", again));
+		Assert.Same(first, LoadingOverlay.Instance);
+		Assert.True(TestGame.Listens(typeof(Obtebex.Remote.RemoteRequest), "OnRequestStarted", first));
+	}
+
+	[Fact]
 	public void SeededThemeDrawGivesTheSameDifferentThemes() {
 		TestGame.Start();
 		List<int> first = ThemesManager.Instance.GetRandomThemes(3, 31).Select(t => t.id).ToList();
