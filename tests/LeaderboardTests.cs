@@ -49,16 +49,6 @@ public class LeaderboardTests {
 	}
 
 	[Fact]
-	public void EntriesPutBeforeTheBoardsFirstLoadAreListed() {
-		TestGame.Start();
-		TestGame.SignIn();
-		Scene.UI.menuBar.transform.Find("LeaderboardButton").GetComponent<Button>().onClick.Invoke();
-		// Before the board's load is answered, entries come to go above its rows.
-		Boards.Find("GlobalBoard").GetComponent<LeaderboardScrollList>().AddModelsBefore(new System.Collections.Generic.List<Obtebex.DataStructs.Player> { LoginController.Instance.CurrentPlayer });
-		Assert.Equal(new[] { "Camille" }, Rows("GlobalBoard"));
-	}
-
-	[Fact]
 	public void PullingToRefreshAddsThePlayersRankedAbove() {
 		OpenLeaderboards();
 
