@@ -51,6 +51,10 @@ public class AvatarButton : GenericDisplay<PlayerAvatar> {
 
     }
 
+    void OnDestroy() {
+        AvatarsManager.OnUpdateAvatarsButtons -= HandleOnUpdateAvatarsButtons;
+    }
+
     // Handle OnUpdateAvatarButtons event
     void HandleOnUpdateAvatarsButtons(int avatarId)
     {

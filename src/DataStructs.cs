@@ -292,7 +292,7 @@ namespace Obtebex.DataStructs {
 	}
 
 	public class FacebookFriend {
-		public double id;
+		public string id;
 		public string name;
 	}
 

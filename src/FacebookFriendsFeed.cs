@@ -21,7 +21,7 @@ public class FacebookFriendsFeed : VerticalListFeed<FacebookFriend> {
 		SetModels(facebookFriends);
 	}
 
-	void HandleOnInviteFacebookFriend (double facebookId) {
+	void HandleOnInviteFacebookFriend (string facebookId) {
 		FacebookManager.Instance.InviteFriend();
 	}
 }

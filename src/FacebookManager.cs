@@ -232,6 +232,7 @@ public class FacebookManager : MonoBehaviour {
 		isCreatingAccount = true;
 		// A nickname raised through EventManager also registers, using the token read at that
 		// moment.
+		EventManager.OnPseudoChosen -= HandleOnPseudoChosen;
 		EventManager.OnPseudoChosen += HandleOnPseudoChosen;
 		Popup pseudoChoicePopup = Popup.GetNewPopup("EnterPseudo");
 		GameObject pseudoField = Instantiate(Resources.Load("UI/PseudoInputField")) as GameObject;
@@ -370,7 +371,9 @@ public class FacebookManager : MonoBehaviour {
 		string writeFilepath = Application.persistentDataPath + Path.DirectorySeparatorChar + "FacebookProfilePicture" + Path.DirectorySeparatorChar + facebookId +".jpg";
 		File.WriteAllBytes (writeFilepath, textureBuffer); // Now write all bytes.
 
-		OnFacebookProfilePictureLoaded(facebookId, profilePicture);
+		if (OnFacebookProfilePictureLoaded != null) {
+			OnFacebookProfilePictureLoaded(facebookId, profilePicture);
+		}
 	}
 
 	/// <summary>
@@ -389,7 +392,9 @@ public class FacebookManager : MonoBehaviour {
 			Texture2D friendProfilePicture = facebookProfilePictures[facebookId];
 			url.LoadImageIntoTexture(friendProfilePicture);
 		}
-		OnFacebookFriendProfilePictureLoaded(facebookId, facebookProfilePictures[facebookId]);
+		if (OnFacebookFriendProfilePictureLoaded != null) {
+			OnFacebookFriendProfilePictureLoaded(facebookId, facebookProfilePictures[facebookId]);
+		}
 
 	}
 
@@ -418,7 +423,7 @@ public class FacebookManager : MonoBehaviour {
 
 	/// <summary>
 	/// The body is expected to have a "data" array of objects with "id" and "name". If parsing
-	/// fails, listeners still receive an empty list. Ids are read as doubles.
+	/// fails, listeners still receive an empty list. Ids are kept as text, so long ids keep every digit.
 	/// </summary>
 	void GetFacebookFriendsSuccess(APIResponse r, Hashtable args) {
 		facebookFriendsList = new List<FacebookFriend>();
@@ -427,13 +432,15 @@ public class FacebookManager : MonoBehaviour {
 			JSONArray nodes = node["data"].AsArray;
 			foreach (JSONNode n in nodes) {
 				FacebookFriend player = new FacebookFriend(){
-					id = n["id"].AsDouble,
+					id = n["id"].Value,
 					name = n["name"].Value
 				};
 				facebookFriendsList.Add(player);
 			}
 		}
-		OnFacebookFriendsLoaded(facebookFriendsList);
+		if (OnFacebookFriendsLoaded != null) {
+			OnFacebookFriendsLoaded(facebookFriendsList);
+		}
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class InviteFacebookFriendButton : GenericDisplay<FacebookFriend>
 {
-	public delegate void InviteFacebookFriend(double FacebookId);
+	public delegate void InviteFacebookFriend(string FacebookId);
 	public static event InviteFacebookFriend OnInviteFacebookFriend;
 
 	Text friendName;
@@ -31,7 +31,7 @@ public class InviteFacebookFriendButton : GenericDisplay<FacebookFriend>
 
 	void HandleOnFacebookFriendProfilePictureLoaded (string facebookId, Texture2D avatarTexture)
 	{
-		// The numeric id is compared as its ToString form against the event's id string.
+		// The friend's id is compared with the event's id string.
 		if (string.Compare(facebookId, Model.id.ToString()) == 0)
 		{
 			Sprite sprite = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0, 0), 100);
@@ -49,7 +49,7 @@ public class InviteFacebookFriendButton : GenericDisplay<FacebookFriend>
 			OnInviteFacebookFriend(Model.id);
 		});
 
-		// The avatar is always requested as a Facebook picture keyed by the numeric id, which is
+		// The avatar is always requested as a Facebook picture keyed by the id, which is
 		// why the frame is always enabled.
 		friendAvatar.sprite = AvatarsManager.Instance.GetAvatar("facebook", Model.id.ToString(), friendAvatar);
 

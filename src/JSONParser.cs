@@ -21,9 +21,9 @@ public static class JSONParser {
 
 	public static List<string> ParseJSONPseudoSuggestions(string response) {
 		List<string> suggestions = new List<string>();
-		JSONNode data = JSON.Parse(response);
 		
 		if (response != null) {
+			JSONNode data = JSON.Parse(response);
 			foreach (JSONNode jsonString in data["error"]["infos"]["usernames"].AsArray) {
 				suggestions.Add(jsonString.Value);
 			}

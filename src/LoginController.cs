@@ -122,6 +122,11 @@ public class LoginController : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        EventsManager.OnLevelUpEventReceived -= HandleOnLevelUpEventReceived;
+    }
+
     void HandleOnLevelUpEventReceived (LevelUpEvent levelUp)
     {
 		currentPlayer.statistics.level = levelUp.level;
@@ -151,14 +156,14 @@ public class LoginController : MonoBehaviour
 
         Debug.Log("pseudo : " + pseudo + " --- account : " + account + " --- accountTypeId : " + accountTypeId);
 
-        // This is set before the empty-field check, so it stays true even when nothing is sent.
-        // Only a registration failure, OnRegistrationOver or Logout clears it.
-        isRegistering = true;
-
         // All three fields must be non-empty. For Facebook, the password was already replaced
         // above, so it is never empty.
         if (!string.IsNullOrEmpty(account) && !string.IsNullOrEmpty(pseudo) && !string.IsNullOrEmpty(password))
         {
+            // Set only when a request is sent. Only a registration failure, OnRegistrationOver or
+            // Logout clears it.
+            isRegistering = true;
+
             WWWForm form = new WWWForm();
 
             // Facebook registrations send the literal "facebook" password unencoded. E-mail
@@ -504,9 +509,8 @@ public class LoginController : MonoBehaviour
 		// that header.
 		PlayerPrefs.SetString("auth", LoginController.auth);
 
-        // These are fixed values, written whatever the player's real level is.
-        PlayerPrefs.SetInt("level", 5);
-        PlayerPrefs.SetInt("levelPercentage", 70);
+        PlayerPrefs.SetInt("level", currentPlayer.statistics.level);
+        PlayerPrefs.SetInt("levelPercentage", Mathf.FloorToInt(currentPlayer.statistics.progression));
 
 
         SavePlayerInfos();
@@ -718,12 +722,23 @@ public class LoginController : MonoBehaviour
 
         PlayerPrefs.SetString("auth", auth);
 
-        OnPasswordChanged(true);
+        if (OnPasswordChanged != null){
+            OnPasswordChanged(true);
+        }
 
     }
 
     private void OnPasswordUpdateFailure(APIResponse r, Hashtable args){
         Debug.Log("passwordUpdate FAILURE !");
+
+        Popup popup = Popup.GetNewPopup("PasswordUpdateFailure");
+        popup.InitWith(ApiErrorCodes.GetMessageForResponse(r.body));
+        popup.SetAsErrorPopup(true);
+        popup.Open();
+
+        if (OnPasswordChanged != null){
+            OnPasswordChanged(false);
+        }
     }
 
     private void ChangeEmail(Hashtable args)
@@ -799,11 +814,22 @@ public class LoginController : MonoBehaviour
 
 		SavePlayerInfos();
 
-		OnEmailChanged(true);
+		if (OnEmailChanged != null){
+			OnEmailChanged(true);
+		}
 
 	}
 	private void OnUpdateEmailFailure(APIResponse r, Hashtable args){
 		Debug.Log("Email update failed");
+
+		Popup popup = Popup.GetNewPopup("EmailUpdateFailure");
+		popup.InitWith(ApiErrorCodes.GetMessageForResponse(r.body));
+		popup.SetAsErrorPopup(true);
+		popup.Open();
+
+		if (OnEmailChanged != null){
+			OnEmailChanged(false);
+		}
 	}
 
 	private void BeforeShowUserInfos(string menuName)
@@ -846,7 +872,7 @@ public class LoginController : MonoBehaviour
 		}
 		else
 		{
-			argsModify.Add("newAuthorization", authorization);
+			argsModify.Add("newAuthorization", auth);
 		}
 
 		// Checking submitted password value
@@ -915,6 +941,10 @@ public class LoginController : MonoBehaviour
 
     private void OnUserInvalidPassword(APIResponse r, Hashtable args){
         //Password doesn't match user's password
+        Popup popup = Popup.GetNewPopup("WrongPasswordPopup");
+        popup.InitWith(TextManager._GetText("Mot de passe incorrect", "Popup erreur login"));
+        popup.SetAsErrorPopup(true);
+        popup.Open();
     }
 
     private void OnUserUpdated(APIResponse r, Hashtable args){

@@ -21,6 +21,11 @@ public class PersonalInformations : MonoBehaviour {
 
 		personalInfosBackground = this.transform.GetComponent<RectTransform>();
 	}
+
+	void OnDestroy () {
+		LoginController.OnPasswordChanged -= PasswordChanged;
+		LoginController.OnEmailChanged -= EmailChanged;
+	}
 	
 	public void LoadInformations() {
 		Player player = LoginController.Instance.CurrentPlayer;
@@ -41,9 +46,12 @@ public class PersonalInformations : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The popup is shown whatever the value of success.
+	/// Only a success shows the popup; LoginController reports a failure itself.
 	/// </summary>
 	void PasswordChanged(bool success) {
+		if (!success) {
+			return;
+		}
 		Popup popup = Popup.GetNewPopup("ChangedPasswordPopup");
 		string incoherentPassword = TextManager._GetText("Votre mot de passe a bien été modifié", "Popup nouveau mot de passe");
 		popup.InitWith(incoherentPassword, new Popup.PopupCallbacks() {
@@ -57,6 +65,9 @@ public class PersonalInformations : MonoBehaviour {
 	}
 
 	void EmailChanged(bool success) {
+		if (!success) {
+			return;
+		}
 		Player player = LoginController.Instance.CurrentPlayer;
 		// Refreshes the shown email from the player before the confirmation.
 		emailField.text = player.account;

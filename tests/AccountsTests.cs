@@ -127,6 +127,19 @@ public class AccountsTests {
 		AssertPopup("ChangedPasswordPopup");
 		Assert.Equal(Controller.EncodePassword("ciel2024"), TestGame.Server.Store.Player(1).password);
 		Assert.Equal(LoginController.Instance.GetAuthFor(new System.Collections.Hashtable { { "login", "camille@example.com" }, { "password", "ciel2024" } }), LoginController.Auth);
+
+		// Changed meanwhile on another device: the server refuses, and the screen stays.
+		TestGame.Server.Store.Player(1).password = Controller.EncodePassword("orage31");
+		Submit("PersonalInformations/PasswordForm", "ActualPasswordField", "ciel2024", "NewPasswordField", "pluie2025", "ConfirmPasswordField", "pluie2025");
+		AssertPopup("PasswordUpdateFailure", ApiMessage(100));
+		TestGame.LastPopup().GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("PersonalInformations", Scene.CurrentMenu());
+
+		PersonalInformations infos = Scene.Menus.transform.Find("PersonalInformations").GetComponent<PersonalInformations>();
+		Object.Destroy(infos.gameObject);
+		StandIn.Frame();
+		Assert.False(TestGame.Listens(typeof(LoginController), "OnPasswordChanged", infos));
+		Assert.False(TestGame.Listens(typeof(LoginController), "OnEmailChanged", infos));
 	}
 
 	[Fact]
@@ -135,6 +148,11 @@ public class AccountsTests {
 		OpenAccountScreen();
 		Assert.Equal("Camille", Field("PersonalInformations/InfosForm/pseudo").text);
 		Assert.Equal("camille@example.com", Field("PersonalInformations/InfosForm/email").text);
+
+		Submit("PersonalInformations/EmailForm", "NewEmailField", "lea@example.com", "PasswordField", "soleil42");
+		AssertPopup("EmailUpdateFailure", ApiMessage(700));
+		Assert.Equal("camille@example.com", Field("PersonalInformations/InfosForm/email").text);
+		Assert.Equal("lea@example.com", Field("PersonalInformations/EmailForm/NewEmailField").text);
 
 		Submit("PersonalInformations/EmailForm", "NewEmailField", "camille@new.example", "PasswordField", "soleil42");
 		AssertPopup("ChangedEmailPopup");
@@ -163,6 +181,18 @@ public class AccountsTests {
 		Submit("PersonalInformations/InfosForm", "pseudo", "Camomille", "email", "camo@example.com", "password", "soleil42");
 		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer.pseudo == "Camomille"));
 		Assert.Equal("camo@example.com", LoginController.Instance.CurrentPlayer.account);
+		Assert.Equal("MainMenuOnline", Scene.CurrentMenu());
+
+		// A Facebook account signs in again with its Facebook header.
+		LoginController.Instance.Logout();
+		System.Environment.SetEnvironmentVariable("FACEBOOK_TOKEN", "EAAT0kHugo7f3c9a1d5e2b8c4f6a0d");
+		System.Environment.SetEnvironmentVariable("FACEBOOK_USER_ID", "100004200000004");
+		Scene.Menus.transform.Find("HomeScreen/FacebookButton").GetComponent<Button>().onClick.Invoke();
+		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer != null));
+		EventManager.Instance.TriggerRequestMenu("PersonalInformations");
+		Submit("PersonalInformations/InfosForm", "pseudo", "Hugolin", "email", "hugo@example.com");
+		Assert.True(StandIn.RunUntil(() => LoginController.Instance.CurrentPlayer.pseudo == "Hugolin"));
+		Assert.Null(TestGame.LastPopup());
 		Assert.Equal("MainMenuOnline", Scene.CurrentMenu());
 	}
 

@@ -169,9 +169,11 @@ public class FriendsTests {
 
 		FacebookUser(HugoToken, "100004200000004");
 		FacebookSignIn();
+		TestGame.Server.Store.Player(4).facebookFriends[1].id = 10154123456789013;
 		Click(Friends("FacebookFriends/LoadButton"));
 		Assert.True(StandIn.RunUntil(() => Names("FacebookFriends/List").Length > 0));
 		Assert.Equal(new[] { "Julie Martin", "Paul Bernard", "Sarah Petit" }, Names("FacebookFriends/List"));
+		Assert.True(StandIn.RunUntil(() => FacebookManager.Instance.FacebookProfilePictures.ContainsKey("10154123456789013")));
 		Click(Row("FacebookFriends/List", "Paul Bernard").Find("ButtonAsk"));
 		Assert.Single(FB.Mobile.AppInvites);
 
