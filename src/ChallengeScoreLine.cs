@@ -65,8 +65,8 @@ public class ChallengeScoreLine : MonoBehaviour {
 
         // A secondGameId of -1 means the last round has no second game yet. When it has one, the
         // last round is used if the current player played that second game or the challenge is
-        // finished or reviewed. Otherwise the round before it is used,
-        // if any: in the first round 0 - 0 stays.
+        // finished or reviewed. Otherwise the round before it is used, if there is one: in the
+        // first round the score stays 0 - 0.
         if (c != null){
 
             Debug.LogError("Score de la manche précédente : " + c.userScore.ToString() + " - " + c.opponentScore.ToString());
