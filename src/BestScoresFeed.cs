@@ -8,14 +8,14 @@ public class BestScoresFeed : VerticalListFeed<BestScore> {
 	// Use this for initialization
 	void Start () {
         // The rows are refreshed whenever player statistics are updated.
-        StatsManager.OnPlayerUpdated += HandleOnPlayerUpdated1;
+        StatsManager.OnPlayerUpdated += HandleOnPlayerUpdated;
 	}
 
 	void OnDestroy () {
-		StatsManager.OnPlayerUpdated -= HandleOnPlayerUpdated1;
+		StatsManager.OnPlayerUpdated -= HandleOnPlayerUpdated;
 	}
 
-    void HandleOnPlayerUpdated1(Statistics statistics)
+    void HandleOnPlayerUpdated(Statistics statistics)
     {
 
         LoadBestScores(statistics);

@@ -241,9 +241,9 @@ public class FacebookManager : MonoBehaviour {
 		new Popup.PopupCallbacks() {
 			validationCallback = (Hashtable arguments) => {
 				InputField pseudoFieldTmp = arguments["pseudoField"] as InputField;
-				string toto = pseudoFieldTmp.text;
-				Debug.Log("pseudo is " + toto);
-				args["pseudo"] = toto;
+				string pseudo = pseudoFieldTmp.text;
+				Debug.Log("pseudo is " + pseudo);
+				args["pseudo"] = pseudo;
 				LoginController.Instance.Register(args);
 			},
 			validationArgs = new Hashtable { { "pseudoField", pseudoInputField } }
@@ -362,10 +362,10 @@ public class FacebookManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator GetPictureCallback(string facebookId){
 		Debug.LogError("facebookId : " + facebookId);
-		WWW url = new WWW(GraphUrl + facebookId + "/picture?type=large");
+		WWW www = new WWW(GraphUrl + facebookId + "/picture?type=large");
 		profilePicture = new Texture2D (128, 128, TextureFormat.ARGB32, false);
-		yield return url;
-		url.LoadImageIntoTexture (profilePicture);
+		yield return www;
+		www.LoadImageIntoTexture (profilePicture);
 		Directory.CreateDirectory(Application.persistentDataPath + Path.DirectorySeparatorChar + "FacebookProfilePicture");
 		byte[] textureBuffer = profilePicture.EncodeToJPG ();
 		string writeFilepath = Application.persistentDataPath + Path.DirectorySeparatorChar + "FacebookProfilePicture" + Path.DirectorySeparatorChar + facebookId +".jpg";
@@ -381,16 +381,16 @@ public class FacebookManager : MonoBehaviour {
 	/// already holding it shows the new image.
 	/// </summary>
 	public IEnumerator GetProfilePictureCallback(string facebookId) {
-		WWW url = new WWW(GraphUrl + facebookId + "/picture?type=large");
-		yield return url;
+		WWW www = new WWW(GraphUrl + facebookId + "/picture?type=large");
+		yield return www;
 		if (!facebookProfilePictures.ContainsKey(facebookId)) {
 			Directory.CreateDirectory(Application.persistentDataPath + Path.DirectorySeparatorChar + "FacebookProfilePicture");
 			Texture2D friendProfilePicture = new Texture2D(128, 128, TextureFormat.ARGB32, false);
-			url.LoadImageIntoTexture(friendProfilePicture);
+			www.LoadImageIntoTexture(friendProfilePicture);
 			facebookProfilePictures.Add(facebookId, friendProfilePicture);
 		} else {
 			Texture2D friendProfilePicture = facebookProfilePictures[facebookId];
-			url.LoadImageIntoTexture(friendProfilePicture);
+			www.LoadImageIntoTexture(friendProfilePicture);
 		}
 		if (OnFacebookFriendProfilePictureLoaded != null) {
 			OnFacebookFriendProfilePictureLoaded(facebookId, facebookProfilePictures[facebookId]);
@@ -431,11 +431,11 @@ public class FacebookManager : MonoBehaviour {
 		if (node != null) {
 			JSONArray nodes = node["data"].AsArray;
 			foreach (JSONNode n in nodes) {
-				FacebookFriend player = new FacebookFriend(){
+				FacebookFriend friend = new FacebookFriend(){
 					id = n["id"].Value,
 					name = n["name"].Value
 				};
-				facebookFriendsList.Add(player);
+				facebookFriendsList.Add(friend);
 			}
 		}
 		if (OnFacebookFriendsLoaded != null) {

@@ -13,7 +13,7 @@ public class FriendRequestButton : GenericDisplay<Friendship>
 	public delegate void RefuseFriendClicked(Friendship f);
 
 	public static event AcceptFriendClicked OnAcceptFriendClicked;
-	public static event AcceptFriendClicked OnRefuseFriendClicked;
+	public static event RefuseFriendClicked OnRefuseFriendClicked;
 
 	Text friendName;
 	Button acceptButton;

@@ -211,8 +211,8 @@ public class KemoKeyboard : MonoBehaviour
 		Slot slot = GetFirstEmptySlot();
 		if (slot != null)
 		{
-			GameObject _key = Instantiate(keyPrefab) as GameObject;
-			KemoKey key = _key.GetComponent<KemoKey>();
+			GameObject keyObject = Instantiate(keyPrefab) as GameObject;
+			KemoKey key = keyObject.GetComponent<KemoKey>();
 			key.State = KemoState.KeyboardKey;
 			key.KeyboardSlot = slot;
 			key.IsInKeyboard = true;

@@ -189,11 +189,11 @@ public class KemoWord : MonoBehaviour
 
 	void AddLetter(char letter)
 	{
-		GameObject _letter = Instantiate(letterPrefab) as GameObject;
-		KemoLetter kemoLetter = _letter.GetComponent<KemoLetter>();
+		GameObject letterObject = Instantiate(letterPrefab) as GameObject;
+		KemoLetter kemoLetter = letterObject.GetComponent<KemoLetter>();
 		kemoLetter.Letter = letter;
 		letters.Add(kemoLetter);
-		_letter.transform.SetParent(transform, false);
+		letterObject.transform.SetParent(transform, false);
 	}
 
 	void RemoveAllLetters()

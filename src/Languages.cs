@@ -52,7 +52,7 @@ public static class Languages {
 
     public static string UserLocale {
         get {
-            string temp = userLocale;
+            string previousLocale = userLocale;
             SystemLanguage systemLang = Application.systemLanguage;
 
             if (string.IsNullOrEmpty(userLocale)) {
@@ -62,7 +62,7 @@ public static class Languages {
                 }
             }
 
-            if (temp == null || temp != userLocale) {
+            if (previousLocale == null || previousLocale != userLocale) {
                 if (OnLocaleChanged != null) {
                     Debug.Log("Locale changed to " + userLocale);
                     OnLocaleChanged(userLocale);

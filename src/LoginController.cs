@@ -620,13 +620,13 @@ public class LoginController : MonoBehaviour
 
 		bool check = false;
 
-        string authorization = GetAuthFor(
+        string accountAuthorization = GetAuthFor(
             new Hashtable()
                 .AddToTable("login", currentPlayer.account)
                 .AddToTable("password", password)
         );
 
-        string authorization2 = GetAuthFor(
+        string pseudoAuthorization = GetAuthFor(
             new Hashtable()
                 .AddToTable("login", currentPlayer.pseudo)
                 .AddToTable("password", password)
@@ -635,7 +635,7 @@ public class LoginController : MonoBehaviour
         // The check is purely local: it rebuilds headers from the account and from the pseudo and
         // compares them with the stored one. It can match only a header built by GetAuthFor, not
         // one built from a Facebook token.
-        if (string.Compare(auth, authorization) == 0 || string.Compare(auth, authorization2) == 0)
+        if (string.Compare(auth, accountAuthorization) == 0 || string.Compare(auth, pseudoAuthorization) == 0)
         {
             check = true;
         }

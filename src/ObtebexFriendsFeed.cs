@@ -38,11 +38,11 @@ public class ObtebexFriendsFeed : MonoBehaviour
 			foreach (Friendship f in friendslist["facebook"]) 
 			{					
 				GameObject obj = Instantiate (obtebexFriendPrefab) as GameObject;
-				ObtebexFriend k = obj.GetComponent<ObtebexFriend> ();
+				ObtebexFriend friendRow = obj.GetComponent<ObtebexFriend> ();
 				// A prefab instance without ObtebexFriend is still added, just without data.
-				if (k != null) 
+				if (friendRow != null) 
 				{
-					k.Friendship = f;
+					friendRow.Friendship = f;
 				}
 				friendships.Add (obj); 
 			}
@@ -50,10 +50,10 @@ public class ObtebexFriendsFeed : MonoBehaviour
 			foreach (Friendship f in friendslist["accepted"]) 
 			{					
 				GameObject obj = Instantiate (obtebexFriendPrefab) as GameObject;
-				ObtebexFriend k = obj.GetComponent<ObtebexFriend> ();
-				if (k != null) 
+				ObtebexFriend friendRow = obj.GetComponent<ObtebexFriend> ();
+				if (friendRow != null) 
 				{
-					k.Friendship = f;
+					friendRow.Friendship = f;
 				}
 				friendships.Add (obj); 
 			}

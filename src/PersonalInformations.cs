@@ -53,8 +53,8 @@ public class PersonalInformations : MonoBehaviour {
 			return;
 		}
 		Popup popup = Popup.GetNewPopup("ChangedPasswordPopup");
-		string incoherentPassword = TextManager._GetText("Votre mot de passe a bien été modifié", "Popup nouveau mot de passe");
-		popup.InitWith(incoherentPassword, new Popup.PopupCallbacks() {
+		string message = TextManager._GetText("Votre mot de passe a bien été modifié", "Popup nouveau mot de passe");
+		popup.InitWith(message, new Popup.PopupCallbacks() {
 			cancelCallback = (args) => {
 				// Dismissing the confirmation navigates back one screen.
 				UIController.Instance.GoBack();
@@ -74,8 +74,8 @@ public class PersonalInformations : MonoBehaviour {
 		Debug.Log("player.account : " + player.account);
 
 		Popup popup = Popup.GetNewPopup("ChangedEmailPopup");
-		string incoherentPassword = TextManager._GetText("Votre E-mail a bien été modifié", "Popup nouvelle adresse E-Mail");
-		popup.InitWith(incoherentPassword, new Popup.PopupCallbacks() {
+		string message = TextManager._GetText("Votre E-mail a bien été modifié", "Popup nouvelle adresse E-Mail");
+		popup.InitWith(message, new Popup.PopupCallbacks() {
 			cancelCallback = (args) => {
 				UIController.Instance.GoBack();
 			}

@@ -66,10 +66,10 @@ public class Popup : MonoBehaviour
     public static Popup GetNewPopup(string name = "NewPopup")
     {        
         GameObject prefab = Resources.Load("UI/Popup") as GameObject;
-        GameObject poup = Instantiate(prefab);
-        poup.transform.SetParent(FindObjectOfType<PopupCanvas>().transform, false);
-        poup.name = name;
-        Popup popupComponent = poup.GetComponent<Popup>();
+        GameObject popupObject = Instantiate(prefab);
+        popupObject.transform.SetParent(FindObjectOfType<PopupCanvas>().transform, false);
+        popupObject.name = name;
+        Popup popupComponent = popupObject.GetComponent<Popup>();
         return popupComponent;
     }
 

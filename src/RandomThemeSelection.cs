@@ -113,9 +113,9 @@ public class RandomThemeSelection : MonoBehaviour {
 			Destroy(child.gameObject);
 		}
 		int i = 0;
-		foreach(ToSelectTheme theme in themes) {
-			RectTransform rectTransform = theme.transform as RectTransform;
-			theme.transform.SetParent(container.transform, false);
+		foreach(ToSelectTheme toSelect in themes) {
+			RectTransform rectTransform = toSelect.transform as RectTransform;
+			toSelect.transform.SetParent(container.transform, false);
 			
 			// Stacks options downward: with height 100, topPadding 50 and spacing 50, the first is
 			// centred at -100 and the second at -250.

@@ -113,26 +113,26 @@ public class RoundScoresFeed : MonoBehaviour {
 	/// to 1. For example, tries {1,1,2,1} give combos {1,2,3,1}. A null or empty list gives null.
 	/// </summary>
 	List<int> FillCombos(List<int> tries) {
-		List<int> combosArrayLocal = new List<int> ();
+		List<int> combos = new List<int> ();
 
 		if (tries != null && tries.Count > 0) {
 			for (int i = 0; i < tries.Count; i++) {
-				if (combosArrayLocal.Count == 0) {
-					combosArrayLocal.Add (1);
+				if (combos.Count == 0) {
+					combos.Add (1);
 				} else {
 					if (tries [i - 1] == 1) {
-						combosArrayLocal.Add (combosArrayLocal [i - 1] + 1);
+						combos.Add (combos [i - 1] + 1);
 					} else {
-						combosArrayLocal.Add (1);
+						combos.Add (1);
 					}
 					
 				}
 			}
 		} else {
-			combosArrayLocal = null;
+			combos = null;
 		}
 
-		return combosArrayLocal;
+		return combos;
 	}
 
 	/// <summary>

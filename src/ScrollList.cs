@@ -106,11 +106,11 @@ public class ScrollList<T> : MonoBehaviour {
 	public void AddModelsBefore(List<T> data) {
 		// The old models are copied first because the list is cleared before the new ones are
 		// prepended.
-		List<T> tmp = new List<T>(models);
+		List<T> oldModels = new List<T>(models);
 		models.Clear();
-		models.Capacity = data.Count + tmp.Count;
+		models.Capacity = data.Count + oldModels.Count;
 		models.AddRange(data);
-		models.AddRange(tmp);
+		models.AddRange(oldModels);
 		UpdateScrollList();
 		// Passes the old count so the view stays on the rows that were shown before.
 		RepositionAfterUpdate(models.Count-data.Count, true);

@@ -21,7 +21,7 @@ public class SearchInputField : MonoBehaviour {
 
 	private InputField field;
 	private string searchString = string.Empty; 
-	private System.Timers.Timer aTimer;
+	private System.Timers.Timer searchTimer;
 	private int timerDelay = 500;
 	private List<Player> searchPlayersList;
 	private bool startSearch = false;
@@ -72,8 +72,8 @@ public class SearchInputField : MonoBehaviour {
 		
 		// Results are cleared on every change, which also stops the search still waiting for its
 		// delay. A new search is only scheduled from three characters.
-		if (aTimer != null) {
-			aTimer.Stop();
+		if (searchTimer != null) {
+			searchTimer.Stop();
 		}
 		if (this.searchString.Length >= 3) {
 			this.LaunchTimer();
@@ -100,12 +100,12 @@ public class SearchInputField : MonoBehaviour {
 	}
 
 	private void LaunchTimer() {
-		aTimer = new System.Timers.Timer ();  
-		aTimer.Elapsed +=new System.Timers.ElapsedEventHandler(OnTimedEvent);   
-		aTimer.Interval = timerDelay;   
+		searchTimer = new System.Timers.Timer ();  
+		searchTimer.Elapsed +=new System.Timers.ElapsedEventHandler(OnTimedEvent);   
+		searchTimer.Interval = timerDelay;   
 		// Fires once, 500 ms after the last change that started it.
-		aTimer.AutoReset = false;
-		aTimer.Enabled = true;
+		searchTimer.AutoReset = false;
+		searchTimer.Enabled = true;
 	}
 	
 	private void OnTimedEvent (System.Object source, System.Timers.ElapsedEventArgs e){  

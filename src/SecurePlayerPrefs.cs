@@ -117,9 +117,9 @@ public static class SecurePlayerPrefs {
         return b;
     }
 
-    public static string Hash(byte[] temp) {
+    public static string Hash(byte[] bytes) {
         using (var sha = new SHA1Managed()) {
-            byte[] hashedBytes = sha.ComputeHash(temp);
+            byte[] hashedBytes = sha.ComputeHash(bytes);
             return System.Convert.ToBase64String(hashedBytes);
         }
     }

@@ -50,8 +50,8 @@ public class StatBox : MonoBehaviour {
 				textToEdit.text = Mathf.Round(StatsManager.Instance.Statistics.averageScore).ToString();
 			}else if (string.Compare(statBoxName, "TimeInGame") == 0) {
 				// Integer division rounds down, so 125 gives 2 min.
-				int seconds = (StatsManager.Instance.Statistics.time)/60;
-				textToEdit.text = TextManager._GetTextWithParams("{0} min", "Temps en jeu (abrèviation de minutes)", seconds);
+				int minutes = (StatsManager.Instance.Statistics.time)/60;
+				textToEdit.text = TextManager._GetTextWithParams("{0} min", "Temps en jeu (abrèviation de minutes)", minutes);
 			}else if (string.Compare(statBoxName, "AverageTime") == 0) {
 				// Rounded to a whole number before formatting.
 				textToEdit.text = TextManager._GetTextWithParams("{0} s", "Temps moyen par mot (abrèviation de secondes)", Mathf.Round(StatsManager.Instance.Statistics.averageTimePerWord).ToString());

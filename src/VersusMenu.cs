@@ -63,7 +63,7 @@ public class VersusMenu : MonoBehaviour {
 		WWWForm form = new WWWForm ();
 		form.AddField ("themeId", themeId);
 
-		APIRequest ownUserRequest = new APIRequest {
+		APIRequest startGameRequest = new APIRequest {
 			url = string.Format ("/challenge/{0}/startGame", challengeId.ToString ()),
 			method = HTTPMethod.POST,
 			payload = form.data, 
@@ -72,7 +72,7 @@ public class VersusMenu : MonoBehaviour {
 		};
 
 		RemoteRequest request = RemoteRequest.GetNewRequest ("NotifyServerGameStarting"); 
-		request.SetRequest (ownUserRequest, false);
+		request.SetRequest (startGameRequest, false);
 		request.SetAuthorization (LoginController.Auth);
 		request.SendRequest ();
 	}
