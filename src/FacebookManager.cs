@@ -399,7 +399,7 @@ public class FacebookManager : MonoBehaviour {
 	}
 
 	public void GetProfilePictureOnDevice(string facebookId) {
-		StartCoroutine (GetPictureCallback (facebookId.ToString ()));
+		StartCoroutine (GetPictureCallback (facebookId));
 	}
 
 	public Texture2D GetProfilePictureTexture() {

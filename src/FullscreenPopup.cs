@@ -104,7 +104,7 @@ public class FullscreenPopup : MonoBehaviour
 	public static FullscreenPopup GetNewPopup(string prefabName, string name = "NewPopup")
 	{
 		GameObject popupToInstantiate = Resources.Load ("UI/" + prefabName) as GameObject;
-		GameObject popupInstantiated = (GameObject)GameObject.Instantiate (popupToInstantiate);
+		GameObject popupInstantiated = GameObject.Instantiate (popupToInstantiate);
 
 		// Passing false keeps the prefab's local layout under the canvas instead of its world
 		// position.

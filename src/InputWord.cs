@@ -72,7 +72,7 @@ public class InputWord : MonoBehaviour {
 		keyboard.RemoveAllKeys();
 
 		for (int i = 0; i < letters.Length; i++) {
-			GameObject slot = Instantiate(keyboard.slotPrefab) as GameObject;
+			GameObject slot = Instantiate(keyboard.slotPrefab);
 			slot.transform.SetParent(transform, false);
 			slots.Add(slot.GetComponent<Slot>());
 		}
@@ -193,7 +193,7 @@ public class InputWord : MonoBehaviour {
 	}
 
 	void GiveLetter(int index) {
-		GameObject keyObject = Instantiate(keyboard.keyPrefab) as GameObject;
+		GameObject keyObject = Instantiate(keyboard.keyPrefab);
 		KemoKey key = keyObject.GetComponent<KemoKey>();
 		key.Letter = letters[index];
 		key.IsGivenLetter = true;

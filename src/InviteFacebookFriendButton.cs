@@ -32,7 +32,7 @@ public class InviteFacebookFriendButton : GenericDisplay<FacebookFriend>
 	void HandleOnFacebookFriendProfilePictureLoaded (string facebookId, Texture2D avatarTexture)
 	{
 		// The friend's id is compared with the event's id string.
-		if (string.Compare(facebookId, Model.id.ToString()) == 0)
+		if (string.Compare(facebookId, Model.id) == 0)
 		{
 			Sprite sprite = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0, 0), 100);
 			friendAvatar.sprite = sprite;	
@@ -51,7 +51,7 @@ public class InviteFacebookFriendButton : GenericDisplay<FacebookFriend>
 
 		// The avatar is always requested as a Facebook picture keyed by the id, which is
 		// why the frame is always enabled.
-		friendAvatar.sprite = AvatarsManager.Instance.GetAvatar("facebook", Model.id.ToString(), friendAvatar);
+		friendAvatar.sprite = AvatarsManager.Instance.GetAvatar("facebook", Model.id, friendAvatar);
 
 		facebookImageFrame.enabled = true;										
 	}

@@ -153,7 +153,7 @@ public class KemoKeyboard : MonoBehaviour
 
 		for (int i = 0; i < keysNb; i++)
 		{
-			GameObject slot = Instantiate(slotPrefab) as GameObject;
+			GameObject slot = Instantiate(slotPrefab);
 			slot.transform.SetParent(transform, false);
 			slots.Add(slot.GetComponent<Slot>());
 
@@ -211,7 +211,7 @@ public class KemoKeyboard : MonoBehaviour
 		Slot slot = GetFirstEmptySlot();
 		if (slot != null)
 		{
-			GameObject keyObject = Instantiate(keyPrefab) as GameObject;
+			GameObject keyObject = Instantiate(keyPrefab);
 			KemoKey key = keyObject.GetComponent<KemoKey>();
 			key.State = KemoState.KeyboardKey;
 			key.KeyboardSlot = slot;

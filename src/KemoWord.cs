@@ -189,7 +189,7 @@ public class KemoWord : MonoBehaviour
 
 	void AddLetter(char letter)
 	{
-		GameObject letterObject = Instantiate(letterPrefab) as GameObject;
+		GameObject letterObject = Instantiate(letterPrefab);
 		KemoLetter kemoLetter = letterObject.GetComponent<KemoLetter>();
 		kemoLetter.Letter = letter;
 		letters.Add(kemoLetter);

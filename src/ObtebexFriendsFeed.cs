@@ -37,7 +37,7 @@ public class ObtebexFriendsFeed : MonoBehaviour
 			// Facebook friendships are listed first, followed by accepted ones.
 			foreach (Friendship f in friendslist["facebook"]) 
 			{					
-				GameObject obj = Instantiate (obtebexFriendPrefab) as GameObject;
+				GameObject obj = Instantiate (obtebexFriendPrefab);
 				ObtebexFriend friendRow = obj.GetComponent<ObtebexFriend> ();
 				// A prefab instance without ObtebexFriend is still added, just without data.
 				if (friendRow != null) 
@@ -49,7 +49,7 @@ public class ObtebexFriendsFeed : MonoBehaviour
 
 			foreach (Friendship f in friendslist["accepted"]) 
 			{					
-				GameObject obj = Instantiate (obtebexFriendPrefab) as GameObject;
+				GameObject obj = Instantiate (obtebexFriendPrefab);
 				ObtebexFriend friendRow = obj.GetComponent<ObtebexFriend> ();
 				if (friendRow != null) 
 				{

@@ -33,7 +33,7 @@ public class OptimizedVList<T> : MonoBehaviour {
 	
 	private void PreloadView() {
 		if (viewPrefab != null) {
-			GameObject go = Instantiate(viewPrefab) as GameObject;
+			GameObject go = Instantiate(viewPrefab);
 			go.transform.SetParent(contentArea, false);
 			go.SetActive(false);
 			availableViews.Add(go);

@@ -155,7 +155,7 @@ public class RoundScoresFeed : MonoBehaviour {
 		// give 7 rows, and missing entries show 0.
 		int longerListLength = (isLocal || (this.scores.wordsScores.Count >= this.scores.opponentWordsScores.Count)) ? this.scores.wordsScores.Count : this.scores.opponentWordsScores.Count;
 		for (int i = 0; i < longerListLength; i++) {
-			GameObject line = Instantiate (this.scoreLinePrefab) as GameObject;
+			GameObject line = Instantiate (this.scoreLinePrefab);
 			WordScoreLine lineScript = line.GetComponent<WordScoreLine> ();
 			lineScript.UserScore = (this.scores.wordsScores.Count > i) ? this.scores.wordsScores [i] : 0;
 			if (!isLocal) {
@@ -194,7 +194,7 @@ public class RoundScoresFeed : MonoBehaviour {
 		// Equal totals set neither winner background. A solo round always marks the user as
 		// winner.
 		EventManager.Instance.TriggerPlaySoundEffect ("apparition_score_total");
-		GameObject line = Instantiate (this.totalLinePrefab) as GameObject;
+		GameObject line = Instantiate (this.totalLinePrefab);
 		TotalScoresLine totalScoreLine = line.GetComponent<TotalScoresLine> ();
 		totalScoreLine.UserScore = this.scores.GetTotalWordsScore ();
 		if (this.scores.opponentWordsScores != null) {

@@ -74,7 +74,7 @@ public class ScrollList<T> : MonoBehaviour {
 		// The pool holds five more views than can be visible at once.
 		int len = maxVisibleAtOnce + 5;
 		for (int i = 0; i < len; ++i) {
-			GameObject go = GameObject.Instantiate(displayObject) as GameObject;
+			GameObject go = GameObject.Instantiate(displayObject);
 			GenericDisplay<T> view = go.GetComponent<GenericDisplay<T>>();
 			go.transform.SetParent(viewsHolder.transform);
 			availableViews.Add(view);
@@ -83,7 +83,7 @@ public class ScrollList<T> : MonoBehaviour {
 
 	public void ShowEmptyState() {
 		Debug.Log ("Show empty state");
-		emptyDisplay = Instantiate (whenEmptyDisplayObject) as GameObject;
+		emptyDisplay = Instantiate (whenEmptyDisplayObject);
 
 		emptyDisplay.gameObject.transform.SetParent(contentRect.transform, false);
 		RectTransform tr = emptyDisplay .gameObject.transform as RectTransform;
