@@ -54,8 +54,7 @@ public class Countdown : MonoBehaviour {
 		
 		// With secondsToCountdown at 0 the loop is skipped and the final text shows at once.
 		while (secondsLeft > 0) {
-			int i = secondsLeft;
-			EventManager.Instance.TriggerPlaySoundEffect(soundSequence[i].name);
+			EventManager.Instance.TriggerPlaySoundEffect(soundSequence[secondsLeft].name);
 			yield return new WaitForSeconds (1);
 			secondsLeft--;
 			UpdateDisplay ();

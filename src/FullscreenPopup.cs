@@ -111,8 +111,7 @@ public class FullscreenPopup : MonoBehaviour
 		popupInstantiated.transform.SetParent (PopupCanvas.Instance.transform, false);
 		popupInstantiated.name = name;
 
-		FullscreenPopup popupComponent = popupInstantiated.GetComponent<FullscreenPopup>();
-		return popupComponent;
+		return popupInstantiated.GetComponent<FullscreenPopup>();
     }
 
     public void Open()

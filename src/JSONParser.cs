@@ -33,16 +33,14 @@ public static class JSONParser {
 	}
 
 	public static ThemeImage ParseJSONThemeImage(JSONNode data) {
-		ThemeImage themeImg = new ThemeImage {
+		return new ThemeImage {
 			type = (ThemeImageType) System.Enum.Parse(typeof(ThemeImageType), data["type"].Value, true),
 			remoteUrl = data["url"]
 		};
-
-		return themeImg;
 	}
 
 	public static AvatarImage ParseJSONAvatarImage(JSONNode data) {
-		AvatarImage avatarImg = new AvatarImage {
+		return new AvatarImage {
 			id = data["id"].AsInt,
 			type = data["type"].Value,
 			name = data["name"].Value,
@@ -52,8 +50,6 @@ public static class JSONParser {
 			modificationDate = data["modificationDate"].Value,
 			imageUrl = data["image"].Value
 		};
-
-		return avatarImg;
 	}
 
 	public static Achievement ParseJSONAchievement(JSONNode data) {
@@ -72,12 +68,10 @@ public static class JSONParser {
 	}
 
 	public static AchievementImage ParseJSONAchievementImage(JSONNode data) {
-		AchievementImage ai = new AchievementImage {
+		return new AchievementImage {
 			id = data["id"].AsInt,
 			image = data["image"].Value
 		};
-
-		return ai;
 	}
 
 	public static Challenge ParseJSONChallenge(JSONNode data) {
@@ -269,13 +263,11 @@ public static class JSONParser {
 	}
 
 	public static BestScore ParseJSONBestScore(JSONNode data) {
-		BestScore bs = new BestScore {
+		return new BestScore {
 			themeId = data["themeId"].AsInt,
 			score = data["score"].AsInt,
 			rank = data["rank"].AsInt
 		};
-
-		return bs;
 	}
 
 	public static BestOpponent ParseJSONBestOpponent(JSONNode data) {
@@ -294,12 +286,10 @@ public static class JSONParser {
 	}
 
 	public static Scores ParseJSONScores(JSONNode data) {
-		Scores s = new Scores {
+		return new Scores {
 			win = data["win"].AsInt,
 			lose = data["lose"].AsInt
 		};
-
-		return s;
 	}
 
 	public static List<Event> ParseJSONEvents(JSONNode data) {
@@ -334,40 +324,32 @@ public static class JSONParser {
 	}
 
 	public static AchievementUnlockedEvent ParseJSONAchievementUnlockedEvent(JSONNode data) {
-		AchievementUnlockedEvent aue = new AchievementUnlockedEvent {
+		return new AchievementUnlockedEvent {
 			id = data["id"].AsInt,
 			title = data["title"].Value,
 			description = data["description"].Value
 		};
-
-		return aue;
 	}
 
 	public static LevelUpEvent ParseJSONLevelUpEvent(JSONNode data) {
-		LevelUpEvent lue = new LevelUpEvent {
+		return new LevelUpEvent {
 			level = data["level"].AsInt,
 			avatarId = (data["avatars"].Count > 0) ? data["avatars"][0]["id"].AsInt : -1,
 		};
-
-		return lue;
 	}
 
 	public static ExperienceEarnedEvents ParseJSONExperienceEarnedEvents(JSONNode data) {
-		ExperienceEarnedEvents eee = new ExperienceEarnedEvents {
+		return new ExperienceEarnedEvents {
 			before = ParseJSONExperienceEarnedEvent(data["before"]),
 			after = ParseJSONExperienceEarnedEvent(data["after"])
 		};
-
-		return eee;
 	}
 
 	public static ExperienceEarnedEvent ParseJSONExperienceEarnedEvent(JSONNode data) {
-		ExperienceEarnedEvent eee = new ExperienceEarnedEvent {
+		return new ExperienceEarnedEvent {
 			xp = data["xp"].AsInt,
 			level = data["level"].AsInt,
 			progression = data["progression"].AsFloat
 		};
-
-		return eee;
 	}
 }

@@ -96,8 +96,7 @@ public static class Languages {
     }
 
     public static void LoadLanguageToDisplay() {
-        string localeTmp = UserLocale.ToLower()+"_"+UserLocale.ToUpper();
-        TextManager.LoadLanguage(localeTmp);
+        TextManager.LoadLanguage(UserLocale.ToLower()+"_"+UserLocale.ToUpper());
     }
     
     private static void InitializeLocaleToLanguage() {

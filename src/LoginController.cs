@@ -587,9 +587,7 @@ public class LoginController : MonoBehaviour
     }
 
     public Player GetPlayer(){
-        Player user = new Player();
-
-        return user;
+        return new Player();
     }
 
     public void Logout()

@@ -69,8 +69,7 @@ public class Popup : MonoBehaviour
         GameObject popupObject = Instantiate(prefab);
         popupObject.transform.SetParent(FindObjectOfType<PopupCanvas>().transform, false);
         popupObject.name = name;
-        Popup popupComponent = popupObject.GetComponent<Popup>();
-        return popupComponent;
+        return popupObject.GetComponent<Popup>();
     }
 
     public void InitWith(string popupText, PopupCallbacks callbacks = default(PopupCallbacks), string validButtonText = null, string cancelButtonText = null, bool isNotCancellable = false)

@@ -172,8 +172,7 @@ public class ScrollList<T> : MonoBehaviour {
 	/// <returns>The positions.</returns>
 	/// <param name="index">Index.</param>
 	private float GetObjectY(int index) {
-		float pos = index * elHeight;
-		return pos;
+		return index * elHeight;
 	}
 
 	/// <summary>
@@ -183,8 +182,7 @@ public class ScrollList<T> : MonoBehaviour {
 	/// <param name="y">Y position.</param>
 	private int GetObjectIndex(float y) {
 		// Inverse of GetObjectY, using the same pitch.
-		int index = (int)(y / elHeight);
-		return index;
+		return (int)(y / elHeight);
 	}
 
 	public void SetScrollRectActive(bool enabled) {

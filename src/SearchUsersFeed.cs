@@ -28,7 +28,6 @@ public class SearchUsersFeed : VerticalListFeed<Player>{
 
 	private void ClearSearchUsers() {
 		// An empty list empties the feed, and SetModels copies whatever it is given.
-		List<Player> nullList = new List<Player>();
-		SetModels(nullList);
+		SetModels(new List<Player>());
 	}
 }

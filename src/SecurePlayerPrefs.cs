@@ -59,8 +59,7 @@ public static class SecurePlayerPrefs {
 
             string vectorKey = Hash(Encoding.ASCII.GetBytes("ENCRYPTION_KEY_PLACEHOLDER"));
             des.TryDecrypt(secureValue, vectorKey, out value);
-            int valueInt = int.Parse(value);
-            return valueInt;
+            return int.Parse(value);
         } else {
             return 0;
         }
@@ -86,8 +85,7 @@ public static class SecurePlayerPrefs {
 
             string vectorKey = Hash(Encoding.ASCII.GetBytes("ENCRYPTION_KEY_PLACEHOLDER"));
             des.TryDecrypt(secureValue, vectorKey, out value);
-            float valueFloat = float.Parse(value);
-            return valueFloat;
+            return float.Parse(value);
         } else {
             return 0f;
         }
@@ -109,9 +107,8 @@ public static class SecurePlayerPrefs {
     public static bool getBool(string key) {
         string secureKey = GenerateMD5(key);
         string secureValue = PlayerPrefs.GetString(secureKey);
-        string decoded = secureValue;
         bool b = false;
-        if (string.Compare(decoded, "true") == 0) {
+        if (string.Compare(secureValue, "true") == 0) {
             b = true;
         }
         return b;
@@ -126,8 +123,7 @@ public static class SecurePlayerPrefs {
 
     public static bool HasKey(string key) {
         string secureKey = GenerateMD5(key);
-        bool b = PlayerPrefs.HasKey(secureKey);
-        return b;
+        return PlayerPrefs.HasKey(secureKey);
     }
 
     private static string GenerateMD5(string text) {
