@@ -10,7 +10,7 @@ public static class ApiErrorCodes {
 	private const int NotFound = 101;
 	private const int InvalidParameter = 102;
 	private const int AccountAlreadyUsed = 700;
-	private const int PseudoAlreadyUsed = 701;
+	public const int PseudoAlreadyUsed = 701;
 	private const int UnknownAccount = 702;
 	private const int ChallengeCanNotBeStarted = 703;
 	private const int AlreadyFriends = 704;

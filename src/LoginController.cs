@@ -225,7 +225,7 @@ public class LoginController : MonoBehaviour
 
 		// Error 701 means the pseudo is taken, and the response body carries alternative pseudos
 		// to offer.
-		if (error != null && error.code == 701){
+		if (error != null && error.code == ApiErrorCodes.PseudoAlreadyUsed){
 			//We probably need to get suggestions for the Pseudo !
 			//Then show them in a popup
 
@@ -292,7 +292,7 @@ public class LoginController : MonoBehaviour
 		JsonError error = (JsonError)args["error"];
 		string pseudo = (string)args["pseudo"];
 
-		if (error != null && error.code == 701){
+		if (error != null && error.code == ApiErrorCodes.PseudoAlreadyUsed){
 			//We probably need to get suggestions for the Pseudo !
 			//Then show them in a popup
 			ShowPseudoSuggestionsFor(pseudo);
