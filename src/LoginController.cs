@@ -301,7 +301,7 @@ public class LoginController : MonoBehaviour
 
 	private void ShowPseudoSuggestionsFor(string pseudo){
 		Debug.Log("Get suggestions");
-		RemoteRequest r = RemoteRequest.GetNewRequest("PseudoSuggestions");
+		RemoteRequest remoteRequest = RemoteRequest.GetNewRequest("PseudoSuggestions");
 
 		APIRequest request = new APIRequest(){
 			url = "/user/suggest/" + pseudo,
@@ -311,9 +311,9 @@ public class LoginController : MonoBehaviour
 
         request.isInBackground = false;
 
-		r.SetRequest(request);
+		remoteRequest.SetRequest(request);
 
-		r.SendRequest();
+		remoteRequest.SendRequest();
 	}
 
 	private void OnSuggestionsLoaded(APIResponse r, Hashtable args){

@@ -9,7 +9,7 @@ public class ObtebexFriendsFeed : MonoBehaviour
 
 	VerticalList list;
 
-	List<GameObject> friendships;
+	List<GameObject> friendRows;
 
 	// Use this for initialization
 	void Start () 
@@ -28,7 +28,7 @@ public class ObtebexFriendsFeed : MonoBehaviour
 	{
 		// A new list is built on every load. When both lists are empty, the displayed list is
 		// simply emptied.
-		friendships = new List<GameObject>();
+		friendRows = new List<GameObject>();
 
 		// Both the "accepted" and "facebook" keys must exist, because indexing a missing key
 		// throws KeyNotFoundException.
@@ -44,7 +44,7 @@ public class ObtebexFriendsFeed : MonoBehaviour
 				{
 					friendRow.Friendship = f;
 				}
-				friendships.Add (obj); 
+				friendRows.Add (obj); 
 			}
 
 			foreach (Friendship f in friendslist["accepted"]) 
@@ -55,7 +55,7 @@ public class ObtebexFriendsFeed : MonoBehaviour
 				{
 					friendRow.Friendship = f;
 				}
-				friendships.Add (obj); 
+				friendRows.Add (obj); 
 			}
 		} 
 
@@ -65,6 +65,6 @@ public class ObtebexFriendsFeed : MonoBehaviour
 	void UpdateList()
 	{
 		list.Empty ();
-		list.AddElements (friendships);
+		list.AddElements (friendRows);
 	}
 }

@@ -266,14 +266,14 @@ public class PlayersLine : MonoBehaviour
     {
         if (gameParams != null && gameParams.challenge != null)
         {
-			DataStructs.Round specialRound = new DataStructs.Round ();
+			DataStructs.Round shownRound = new DataStructs.Round ();
 			if (GamesManager.Instance.ShouldStartGameAfterRecap) {
-                specialRound = gameParams.challenge.GetPrecedentRound();
+                shownRound = gameParams.challenge.GetPrecedentRound();
 			} else {
-				specialRound = gameParams.challenge.GetLastRound();
+				shownRound = gameParams.challenge.GetLastRound();
 			}
 			
-			DataStructs.Theme roundTheme = specialRound.GetTheme();
+			DataStructs.Theme roundTheme = shownRound.GetTheme();
 
             Debug.Log("Theme : " + gameParams.challenge.GetLastRound().GetTheme());
 
@@ -291,12 +291,12 @@ public class PlayersLine : MonoBehaviour
             {
 				// firstGame belongs to whoever played first, so the slots are mapped by player id.
 				// If firstGame belongs to neither player, both icons stay hidden.
-				if (specialRound.firstGame.playerId == LoginController.Instance.CurrentPlayer.id)
+				if (shownRound.firstGame.playerId == LoginController.Instance.CurrentPlayer.id)
                 {
-					if (specialRound.firstGame.emotionId != 0)
+					if (shownRound.firstGame.emotionId != 0)
                     {
                         Emoticons userEmoticonComponent = userEmoticon.GetComponent<Emoticons>();
-						userEmoticonComponent.SetEmoticonStateById(specialRound.firstGame.emotionId);
+						userEmoticonComponent.SetEmoticonStateById(shownRound.firstGame.emotionId);
                         Image imageComponent = userEmoticon.GetComponent<Image>();
                         imageComponent.enabled = true;
                         userEmoticonBackground.SetActive(true);
@@ -304,10 +304,10 @@ public class PlayersLine : MonoBehaviour
                         animator.enabled = true;
                     }
 
-					if (specialRound.secondGameId != -1 && specialRound.secondGame.emotionId != 0)
+					if (shownRound.secondGameId != -1 && shownRound.secondGame.emotionId != 0)
                     {
                         Emoticons opponentEmoticonComponent = opponentEmoticon.GetComponent<Emoticons>();
-						opponentEmoticonComponent.SetEmoticonStateById(specialRound.secondGame.emotionId);
+						opponentEmoticonComponent.SetEmoticonStateById(shownRound.secondGame.emotionId);
                         Image imageComponent = opponentEmoticon.GetComponent<Image>();
                         imageComponent.enabled = true;
                         opponentEmoticonBackground.SetActive(true);
@@ -315,12 +315,12 @@ public class PlayersLine : MonoBehaviour
                         animator.enabled = true;
                     }
                 }
-				else if (specialRound.firstGame.playerId == gameParams.opponent.id)
+				else if (shownRound.firstGame.playerId == gameParams.opponent.id)
                 {
-					if (specialRound.firstGame.emotionId != 0)
+					if (shownRound.firstGame.emotionId != 0)
                     {
                         Emoticons opponentEmoticonComponent = opponentEmoticon.GetComponent<Emoticons>();
-						opponentEmoticonComponent.SetEmoticonStateById(specialRound.firstGame.emotionId);
+						opponentEmoticonComponent.SetEmoticonStateById(shownRound.firstGame.emotionId);
                         Image imageComponent = opponentEmoticon.GetComponent<Image>();
                         imageComponent.enabled = true;
                         opponentEmoticonBackground.SetActive(true);
@@ -328,10 +328,10 @@ public class PlayersLine : MonoBehaviour
                         animator.enabled = true;
                     }
 
-					if (specialRound.secondGameId != -1 && specialRound.secondGame.emotionId != 0)
+					if (shownRound.secondGameId != -1 && shownRound.secondGame.emotionId != 0)
                     {
                         Emoticons userEmoticonComponent = userEmoticon.GetComponent<Emoticons>();
-						userEmoticonComponent.SetEmoticonStateById(specialRound.secondGame.emotionId);
+						userEmoticonComponent.SetEmoticonStateById(shownRound.secondGame.emotionId);
                         Image imageComponent = userEmoticon.GetComponent<Image>();
                         imageComponent.enabled = true;
                         userEmoticonBackground.SetActive(true);

@@ -49,8 +49,8 @@ public class PullToRefreshScrollListener : MonoBehaviour
 
         // Icon opacity from 0 to 1. For example, threshold 50, pullLength 100 and a pull of 110
         // give (110 − 50) / 100 = 0.6. pullLength must not be 0.
-        float fillSpeed = Mathf.Min(Mathf.Max(((-scrollRectContent.anchoredPosition.y) - threshold), 0.0f), pullLength) / pullLength;
-        iconFull.color = new Color(1.0f, 1.0f, 1.0f, fillSpeed);
+        float iconAlpha = Mathf.Min(Mathf.Max(((-scrollRectContent.anchoredPosition.y) - threshold), 0.0f), pullLength) / pullLength;
+        iconFull.color = new Color(1.0f, 1.0f, 1.0f, iconAlpha);
 	}
 
 	void Update()

@@ -409,28 +409,28 @@ public class StatsManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// f is the share of games won. For example, 3 won and 1 lost gives 3 / 4 = 0.75. With no
-	/// losses and some wins, f stays 1. With no games at all, f is 0.5.
+	/// wonRatio is the share of games won. For example, 3 won and 1 lost gives 3 / 4 = 0.75. With no
+	/// losses and some wins, wonRatio stays 1. With no games at all, wonRatio is 0.5.
 	/// </summary>
 	void UpdateWonLostRatioCircle(){
 		gamesWon.SetActive(true);
 		gamesLost.SetActive(true);
 
-		float f = 1f;
+		float wonRatio = 1f;
 		if(statistics.lost > 0){
-			f = (float)statistics.won / ((float)statistics.won + (float)statistics.lost);
+			wonRatio = (float)statistics.won / ((float)statistics.won + (float)statistics.lost);
 		}
 		else if (statistics.lost == 0 && Statistics.won == 0){
-			f = 0.5f;
+			wonRatio = 0.5f;
 		}
-		gameWonImage.fillAmount = f;
+		gameWonImage.fillAmount = wonRatio;
 		gameWonImage.rectTransform.localRotation = Quaternion.Euler(0f, 0f, 315f);
 
-		// The default rotation covers 0.25 <= f <= 0.93. Lower and higher ratios each use their
+		// The default rotation covers 0.25 <= wonRatio <= 0.93. Lower and higher ratios each use their
 		// own rotation.
-		if (f < 0.25) {
+		if (wonRatio < 0.25) {
 			gameWonImage.rectTransform.localRotation = Quaternion.Euler(0f, 0f, 44f);
-		} else if(f > 0.93){
+		} else if(wonRatio > 0.93){
 			gameWonImage.rectTransform.localRotation = Quaternion.Euler(0f, 0f, 290f);
 		}
 
@@ -439,14 +439,14 @@ public class StatsManager : MonoBehaviour {
 
 		// A side is hidden only when its share is exactly zero. That happens when won is 0 with
 		// losses, or lost is 0 with wins.
-		if(f == 0f){
+		if(wonRatio == 0f){
 			gamesWon.SetActive (false);
-		}else if(f == 1f){
+		}else if(wonRatio == 1f){
 			gamesLost.SetActive (false);
 		}
 
 		// Exactly 0.5, including a player with no games, shows the thumbs-up.
-		if(f >= 0.5f){
+		if(wonRatio >= 0.5f){
 			upThumbImage.enabled = true;
 			downThumbImage.enabled = false;
 		}else{
